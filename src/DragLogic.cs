@@ -1,0 +1,94 @@
+using UnityEngine;
+
+/// <summary>
+/// Drags debugSphere across the XZ plane, following the cursor hit point and clamped against walls
+/// found by rays cast from the sphere.
+/// </summary>
+public class DragLogic : MonoBehaviour
+{
+    public Camera camera;
+    public GameObject debugSphere;
+    Vector3 startPosition = Vector3.zero;
+    Vector3 deltaPostion = Vector3.zero;
+    /// <summary>
+    /// These stay at 1000 until a wall ray hits something.
+    /// </summary>
+    float xR_Limit = 1000;
+    float xL_Limit = 1000;
+    float zR_Limit = 1000;
+    float zL_Limit = 1000;
+
+    void Start()
+    {
+        if (camera == null)
+        {
+            camera = Camera.main;
+        }
+        debugSphere.GetComponent<Renderer>().material.color = Color.green;
+    }
+
+    void Update()
+    {
+
+        var hit = new RaycastHit();
+        var pos = camera.ScreenPointToRay(Input.mousePosition);
+
+        // Nothing moves unless the cursor ray hits a collider within 100 units.
+        if (Physics.Raycast(pos, out hit, 100))
+        {
+            var DragTarget = hit.transform;
+
+            if (Input.GetMouseButtonDown(0))
+            {
+                startPosition = hit.point;
+                // The offset is stored on press so the sphere keeps its distance from the cursor
+                // instead of jumping to it.
+                deltaPostion = debugSphere.transform.position - startPosition;
+            }
+
+            if (Input.GetMouseButton(0))
+            {
+                var hitForward = new RaycastHit();
+                var debugSpherePostition = debugSphere.transform.position;
+                if (Physics.Raycast(debugSpherePostition, debugSphere.transform.TransformDirection(Vector3.left), out hitForward, 100))
+                {
+                    xR_Limit =  hitForward.point.x;
+                }
+
+                Debug.DrawRay(debugSpherePostition, debugSphere.transform.TransformDirection(Vector3.left) * 10, Color.blue);
+
+                if (Physics.Raycast(debugSpherePostition, debugSphere.transform.TransformDirection(Vector3.right), out hitForward, 100))
+                {
+                    xL_Limit = hitForward.point.x;
+                }
+
+                Debug.DrawRay(debugSpherePostition, debugSphere.transform.TransformDirection(Vector3.right) * 10, Color.black);
+
+                if (Physics.Raycast(debugSpherePostition, debugSphere.transform.TransformDirection(Vector3.forward), out hitForward, 100))
+                {
+                    zL_Limit = hitForward.point.z;
+                }
+
+                Debug.DrawRay(debugSpherePostition, debugSphere.transform.TransformDirection(Vector3.forward) * 10, Color.green);
+
+                //Elimina y
+                var startPosition2 =  hit.point.x  ;
+                var startPosition3 = hit.point.z;
+                var tmpDest2 = (new Vector3(startPosition2,0, startPosition3)) + (new Vector3(deltaPostion.x, 0, deltaPostion.z));
+
+                // The sphere is inset by half its x scale from the left and right hits, so its
+                // edge stops at the wall.
+                var supportClampX = Mathf.Clamp(tmpDest2.x,xR_Limit + debugSphere.transform.localScale.x/2,xL_Limit - debugSphere.transform.localScale.x/2 );
+                // The lower bound is the value itself, so only the forward limit plus half the z
+                // scale applies.
+                var supportClampZ = Mathf.Clamp(tmpDest2.z, tmpDest2.z,zL_Limit + debugSphere.transform.localScale.z/2);
+
+
+                // y is always forced to 0.
+                debugSphere.transform.position = new Vector3(supportClampX,0, supportClampZ);
+              
+            }
+        }
+        Debug.DrawRay(camera.transform.position, pos.direction * 10);
+    }
+}

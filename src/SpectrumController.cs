@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class SpectrumController : HighlighterController
+{
+	private float counter;
+	public float speed = 200f;
+	private readonly int period = 1530;
+	private Color color = Color.yellow;
+
+	private void Update()
+	{
+		// Sets the constant color again every frame.
+		this.h.ConstantOnImmediate(this.color);
+	}
+
+	/// <summary>
+	/// Gives a 1530-step cycle: a rise over 0–254, 1 over 255–764, a fall over 765–1019, and 0 over
+	/// the rest. For example, x = 900 gives 120/255.
+	/// </summary>
+	private float GetColorValue(int offset, int x)
+	{
+		int num = 0;
+		x = (x - offset) % this.period;
+		if (x < 0)
+		{
+			x += this.period;
+		}
+		if (x < 255)
+		{
+			num = x;
+		}
+		if (x >= 255 && x < 765)
+		{
+			num = 255;
+		}
+		if (x >= 765 && x < 1020)
+		{
+			num = 1020 - x;
+		}
+		return (float)num / 255f;
+	}
+}

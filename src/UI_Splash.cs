@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UI_Splash : MonoBehaviour
+{
+	public List<Texture> splashes;
+	public List<Texture> splashesMobile;
+	public RawImage splash;
+	public bool changeSplash;
+	protected int lastSplash;
+
+	private void Start()
+	{
+		// The aspect is compared as text rounded to two decimals. At 1024x768 both sides give
+		// "1.33" and splashes is kept; at 1920x1080 it gives "1.78" and splashesMobile is used.
+		float num = (float)Screen.width / (float)Screen.height;
+		float num2 = 1.33333337f;
+		Debug.Log(num.ToString("#.##") + "  " + num2.ToString("#.##"));
+		if (num.ToString("#.##") != num2.ToString("#.##"))
+		{
+			this.splashes = this.splashesMobile;
+		}
+		this.lastSplash = 0;
+		// LASTSPLASH is shared with UI_SplashLoop, so both advance the same index.
+		if (PlayerPrefs.HasKey("LASTSPLASH"))
+		{
+			this.lastSplash = PlayerPrefs.GetInt("LASTSPLASH");
+			if (this.changeSplash)
+			{
+				this.lastSplash++;
+				if (this.lastSplash >= this.splashes.Count)
+				{
+					this.lastSplash = 0;
+				}
+			}
+		}
+		PlayerPrefs.SetInt("LASTSPLASH", this.lastSplash);
+		this.splash.texture = this.splashes[this.lastSplash];
+	}
+}
