@@ -66,7 +66,7 @@ public class DeviceHandler : MonoBehaviour
 
     public void textureLoaded(Texture2D texture)
     {
-        CameraSetup.Instance.LoadBackgorund(texture);
+        CameraSetup.Instance.LoadBackgorund(texture, 0);
         // goFirstStep needs at least three entries. After a photo loads, only the second one stays
         // visible.
         goFirstStep[0].SetActive(false);

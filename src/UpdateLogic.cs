@@ -14,7 +14,7 @@ public class UpdateLogic : MonoBehaviour
 	public string globalVersion = "1.1";
 	public string globalVersionAPP = "2.0.1";
 
-	private string URL = "http://assets.example/android/";
+	public string URL = "http://assets.example/android/";
     
 
 
@@ -38,7 +38,7 @@ public class UpdateLogic : MonoBehaviour
     private string local_material_JSON;
 
     private string storeLINK = "https://play.google.com/store/apps/details?id=com.example.configurator&hl=en";
-    private string URL_STORE_VERSION = "http://updates.example/configurator/storeversion.v";
+    public string URL_STORE_VERSION = "http://updates.example/configurator/storeversion.v";
     private string MAIN_JSON_NAME = "fullList.JSON";
     private string MAT_JSON_NAME = "JSON_Material_Full.Json";
     private string MAT_JSON_NAME_UPDATE = "JSON_Material_UPDATE.Json";
