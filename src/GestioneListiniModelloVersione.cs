@@ -180,6 +180,7 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
             yield return null;
 
         }
+        allListiniButton = ListTemplate.transform.parent.GetComponentsInChildren<GridOBJ>();
         ScrollReset(ListTemplate);
     }
 
@@ -223,6 +224,7 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
             yield return null;
 
         }
+        allTipologieButton = temporaryCategoryObject.Select(o => o.GetComponent<GridOBJ>()).ToArray();
         ScrollReset(CategoryTemplate);
     }
 
@@ -264,6 +266,7 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
             yield return null;
 
         }
+        allModelliButton = temporaryModelObject.Select(o => o.GetComponent<GridOBJ>()).ToArray();
         // Extra frame so the last button is laid out before the scroll position is reset.
         yield return null;
         ScrollReset(ModelTemplate);
@@ -319,6 +322,7 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
     public void GenerateSchematicFromButton(string model_key) {
         Debug.Log("GET SCHEMATICS FROM :" + model_key);
         currentModelKey = model_key;
+        GUIManager.Instance.UpdateSelected(currentListKey, currentCategoryKey, currentModelKey);
         ReadCurrentVersionDATA();
         StartCoroutine(GenerateSchematicsFromJSON(currentModelKey));
     }
