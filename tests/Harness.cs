@@ -66,11 +66,9 @@ namespace Tests
             return port;
         }
 
-        static string FindRoot()
+        static string FindRoot([System.Runtime.CompilerServices.CallerFilePath] string source = "")
         {
-            string dir = AppContext.BaseDirectory;
-            while (dir != null && !File.Exists(Path.Combine(dir, "RoomConfigurator.slnx"))) dir = Path.GetDirectoryName(dir);
-            return dir;
+            return Path.GetDirectoryName(Path.GetDirectoryName(source));
         }
 
         public void Dispose()
