@@ -18,7 +18,7 @@ namespace RoomHost
     {
         public const string Help =
             "click NAME | type NAME TEXT | tap P | doubletap P | drag P P [s] | twist P RADIUS DEGREES [s] | pinch P FROM TO [s]\n" +
-            "rdrag P P [s] | key KEY[+KEY] SECONDS | wait SECONDS | frames N | show [NAME] | help | quit";
+            "rdrag P P [s] | key KEY[+KEY] SECONDS | wait SECONDS | frames N | show [NAME] | bench NAME | help | quit";
 
 
         public static bool Run(string line, TextWriter output)
@@ -44,6 +44,7 @@ namespace RoomHost
                     case "rdrag": { Vector2 a = Point(args), b = Point(args); RightDrag(a, b, args.Count > 0 ? Number(args) : 0.5f); break; }
                     case "key": { string keys = args.Dequeue(); HoldKeys(keys, Number(args)); break; }
                     case "show": Show.Print(output, args.Count > 0 ? string.Join(" ", args) : null); break;
+                    case "bench": Bench.Run(args.Dequeue(), output); break;
                     default: output.WriteLine("unknown command: " + verb + "\n" + Help); break;
                 }
             }
@@ -71,6 +72,8 @@ namespace RoomHost
             IEnumerable<GameObject> live = Show.Roots().SelectMany(r => Show.Active(r));
             GameObject found = live.FirstOrDefault(g => g.name == name)
                 ?? live.FirstOrDefault(g => Host.PathOf(g).EndsWith("/" + name.TrimStart('/')));
+            var nth = System.Text.RegularExpressions.Regex.Match(name, @"^(.+)\[(\d+)\]$");
+            if (found == null && nth.Success) found = live.Where(g => g.name == nth.Groups[1].Value).ElementAtOrDefault(int.Parse(nth.Groups[2].Value) - 1);
             if (found == null) throw new ArgumentException("no active object named " + name);
             return found;
         }

@@ -150,6 +150,7 @@ namespace RoomHost
                 grid.myButton = row;
                 grid.textLabelMain = item.content_text;
                 grid.mainThumb = item.content_image;
+                grid.myV = new GammaVersione();
                 grid.toActiveOnSelected = new GameObject[0];
                 grid.selectedColor = Highlight;
                 Kit.Call(row, grid, highlight, true);
@@ -233,10 +234,11 @@ namespace RoomHost
             Kit.Call(row, cb, "SetToCovering", true);
             infoBar.coveringTemplate = row.gameObject;
 
-            Button open = Kit.Button("OpenBarButton", canvas, infoBar, "OpenSideBar", null, "INFO", W - 60, H - 120, 80, 40);
+            // The info button, shown while a piece is selected, opens the side bar.
+            Button open = objectModify.buttonInfo.GetComponent<Button>();
             objectModify.openBar = open.gameObject.AddComponent<UI_ClickViaScript>();
             gui.openBar = open;
-            Kit.Call(objectModify.buttonInfo.GetComponent<Button>(), infoBar, "OpenSideBar");
+            Kit.Call(open, infoBar, "OpenSideBar");
         }
 
         static void BuildCoveringBar(GUIManager gui, CoveringManagement covering, CustomizableRoomLogic rooms, InfoBar infoBar)
@@ -244,10 +246,14 @@ namespace RoomHost
             float height = 300f * H / 1536f;
             GameObject bottom = Kit.Ui("BottomBar", canvas, W / 2f, height / 2f, W, 300);
             infoBar.bottomBarRect = (RectTransform)bottom.transform;
-            gui.closeBar = (RectTransform)Kit.Ui("CloseBar", bottom.transform, W / 2f, height, W, 4).transform;
 
+            // The bar's clips slide it into view on "start" and below the screen on "out"; CloseBar is its top edge.
             GameObject bar = Kit.Ui("FloorWallBar", bottom.transform, W / 2f, height / 2f, W, height);
             gui.floorWall = bar.AddComponent<Animator>();
+            SlidingBar slide = bar.AddComponent<SlidingBar>();
+            slide.shown = height / 2f;
+            slide.hidden = -height / 2f;
+            gui.closeBar = (RectTransform)Kit.Ui("CloseBar", bar.transform, W / 2f, height, W, 4).transform;
             GridOBJ colour = Tab("ColourTab", bar.transform, "COLOURS", 80, height - 20);
             GridOBJ texture = Tab("TextureTab", bar.transform, "TEXTURES", 210, height - 20);
             Kit.Call(colour.myButton, gui, "CreateColorList", true);
@@ -257,8 +263,8 @@ namespace RoomHost
             gui.tabTex = new[] { colour.textLabelMain, texture.textLabelMain };
             gui.tabNames = new[] { "COLOURS", "TEXTURES" };
             gui.normalSprite = new[] { Kit.BlankSprite("tab_colour", Color.white), Kit.BlankSprite("tab_texture", Color.white) };
-            gui.barsizeRivestimenti = new[] { W / 2f + 100f, W - 260f };
-            gui.barsizeMuri = new[] { W / 2f, W - 40f };
+            gui.barsizeRivestimenti = new[] { 100f, W - 260f };
+            gui.barsizeMuri = new[] { 0f, W - 40f };
             gui.toDisables = new GameObject[0];
             gui.toDisablesOnReset = new GameObject[0];
             gui.toggleMainBar = new Toggle[0];
@@ -281,7 +287,10 @@ namespace RoomHost
 
             Transform thumbs = Kit.Scroll("ThumbScroll", textureBar.transform, W / 2f + 100, height / 2f - 20, W - 260, height - 50, true);
             Button thumb = Kit.Button("ThumbRow", thumbs, null, null, null, null, 300, height / 2f - 20, 80, 90, false);
-            var thumbItem = thumb.gameObject.AddComponent<UI_ContentItem>();
+            var thumbItem = thumb.gameObject.AddComponent<UI_ContentItemBehaviour>();
+            thumbItem.receiver = gui.gameObject;
+            thumbItem.functionName = "SetLabelMat";
+            Kit.Call(thumb, thumbItem, "SendMessageTo");
             thumbItem.content_image = Kit.Raw("ThumbRowImage", thumb.transform, 300, height / 2f - 10, 64, 64);
             thumbItem.content_text = Kit.Label("ThumbRowText", thumb.transform, "", 300, height / 2f - 50, 80, 20);
             var click = thumb.gameObject.AddComponent<ButtonBehaviorOnClick>();

@@ -58,6 +58,7 @@ namespace RoomHost
             BuildSceneList(gui, inspector, objectModify);
             BuildSideBar(gui, infoBar, objectModify);
             BuildCoveringBar(gui, covering, rooms, infoBar);
+            BuildTemplates(gui, rooms);
             BuildModal(modal);
             BuildScenes(gui, scenes);
             gui.dialogActive = dialog.mainObject;
@@ -131,7 +132,7 @@ namespace RoomHost
             roomCube.distanzaFondo = -4f;
             roomCube.roomTemplate = new[]
             {
-                Preset("Demo", 3f, 0f, -2.5f, 2.5f, -4f, new Vector3(8, 180, 0), new Vector3(0, 0, -1.5f)),
+                Preset("Demo", 3f, 0f, -2.5f, 2.5f, -4f, new Vector3(8, 180, 0), new Vector3(0, 0, -2.5f)),
                 Preset("Living", 2.8f, 0f, -3f, 3f, -5f, new Vector3(10, 180, 0), new Vector3(0.5f, 0, -2f)),
             };
 

@@ -29,7 +29,8 @@ namespace RoomHost
             {
                 GameObject root = Commands.Find(name);
                 int baseDepth = Depth(root);
-                foreach (GameObject g in Active(root)) o.WriteLine(new string(' ', 2 * (Depth(g) - baseDepth)) + Describe(g));
+                foreach (GameObject g in Active(root))
+                    o.WriteLine(new string(' ', 2 * (Depth(g) - baseDepth)) + Describe(g) + (g.transform is RectTransform rt ? "  at " + F(rt.position.x) + "," + F(rt.position.y) : ""));
                 return;
             }
             foreach (GameObject r in Roots())
@@ -70,7 +71,10 @@ namespace RoomHost
                 else if (c is Camera cam) parts.Add("camera" + (cam.enabled ? "" : " off") + (cam.CompareTag("MainCamera") ? " main" : "") + " fov " + F(cam.fieldOfView));
                 else if (c is SelectableObject) parts.Add("piece");
                 else if (c is Animator anim) parts.Add("triggers [" + string.Join(",", new[] { "start", "out" }.Where(anim.GetTriggerState)) + "]");
-                else if (c is HighlightingSystem.Highlighter h) parts.Add("highlight " + h.mode + " " + C(h.color));
+                else if (c is HighlightingSystem.Highlighter h) parts.Add("highlight " + h.mode + " " + C(h.color) + (h.occluder ? " occluder" : "") + (h.seeThrough ? " see-through" : ""));
+                else if (c is ScrollRect sr) parts.Add("scroll " + F(sr.normalizedPosition.x) + "," + F(sr.normalizedPosition.y));
+                else if (c is LayoutElement le) parts.Add("layout min " + F(le.minHeight) + " preferred " + F(le.preferredHeight));
+                else if (c is LayoutGroup lg) parts.Add("padding " + lg.padding.left + "," + lg.padding.top);
             }
             if (!(g.transform is RectTransform) && (g.GetComponent<Renderer>() != null || g.GetComponent<Camera>() != null || g.GetComponent<SelectableObject>() != null || g.GetComponent<Light>() != null))
                 parts.Add("at " + V(g.transform.position) + " rot " + V(g.transform.eulerAngles) + (g.transform.lossyScale != Vector3.one ? " scale " + V(g.transform.lossyScale) : ""));

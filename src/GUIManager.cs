@@ -484,10 +484,12 @@ public class GUIManager : MonoBehaviour
         // The opposite trigger is reset so a queued trigger cannot replay the other animation.
         floorWall.SetTrigger("start");
         floorWall.ResetTrigger("out");
+        CustomizableRoomLogic.Instance.HeaderHideShow(true);
     }
     public void HideFloorWalls()
     {
         CustomizableRoomLogic.Instance.ShiftCamera(true);
+        CustomizableRoomLogic.Instance.HeaderHideShow(false);
 
         myInfoBar.isBottomBarVisible = false;
         floorWall.SetTrigger("out");

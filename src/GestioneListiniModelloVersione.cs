@@ -180,7 +180,7 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
             yield return null;
 
         }
-        allListiniButton = ListTemplate.transform.parent.GetComponentsInChildren<GridOBJ>();
+        allListiniButton = ListTemplate.transform.parent.GetComponentsInChildren<GridOBJ>(true);
         ScrollReset(ListTemplate);
     }
 

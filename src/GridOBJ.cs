@@ -47,8 +47,6 @@ public class GridOBJ : MonoBehaviour {
     public void LoadModelli(bool status) {
         if (!status) return;
         Selected(true);
-        // Throws if allListiniButton was never assigned, since it is not filled by the manager
-        // shown.
         foreach (GridOBJ item in GestioneListiniModelloVersione.Instance.allListiniButton) {
             if (item != this) {
                 item.Selected(false);

@@ -68,7 +68,7 @@ public class InfoBar : MonoBehaviour
                 CloseSideBar();
     }
 
-    internal void OpenSideBar()
+    public void OpenSideBar()
     {
         infoBarRect.gameObject.SetActive(true);
 
@@ -112,11 +112,11 @@ public class InfoBar : MonoBehaviour
     }
 
     /// <summary>
-    /// The thumbnail is read from persistentDataPath under thumbName. LoadImage resizes the texture
+    /// The thumbnail is read from the piece's asset folder under thumbName. LoadImage resizes the texture
     /// to the file's dimensions, and all the work happens before the single yield.
     /// </summary>
     IEnumerator LoadNewThumb (SelectableObject so) {
-        string dataPATH = Application.persistentDataPath + "/";
+        string dataPATH = Application.persistentDataPath + "/" + Path.GetDirectoryName(so.assetPath) + "/";
         Texture2D td = new Texture2D(256,256);
 
         if(File.Exists(dataPATH + so.furniture.myVersione.thumbName)){

@@ -83,6 +83,7 @@ public class InputLogic : MonoBehaviour
         if (ObjectModify.Instance != null && ObjectModify.Instance.selected != null && gesture.pickObject == ObjectModify.Instance.lastSelected.rotableTransform.gameObject) {
 
             GUIManager.Instance.disableBar.SetActive(true);
+            GUIManager.Instance.HelpMove();
 
             // The touch point is taken 5 units from the camera, and its x and y become world x and
             // z with y at zero, so the drag stays on the ground plane.
@@ -149,12 +150,10 @@ public class InputLogic : MonoBehaviour
                     if (pos.x < ObjectModify.Instance.selected.transform.position.x) {
                         pos = new Vector3(ObjectModify.Instance.selected.transform.position.x, pos.y,
                                           pos.z);
-                        ObjectModify.Instance.selected.transform.position = pos;
                     }
                     if (pos.x > ObjectModify.Instance.selected.transform.position.x) {
                         pos = new Vector3(ObjectModify.Instance.selected.transform.position.x, pos.y,
                             pos.z);
-                        ObjectModify.Instance.selected.transform.position = pos;
                     }
                     if (pos.z < ObjectModify.Instance.selected.transform.position.z) {
                         pos = new Vector3(pos.x, pos.y,

@@ -19,7 +19,7 @@ public class UI_Inspector : MonoBehaviour
     public void AddNewItem(SelectableObject so)
     {
         UI_ContentItemSelectable row = Instantiate(rowTemplate);
-        row.transform.SetParent(rowTemplate.transform.parent);
+        row.transform.SetParent(GUIManager.Instance.mainGUISelection.transform);
         row.transform.localScale = Vector3.one;
         row.name = "ROW_" + so.furniture.myVersione._name;
         row.sceneObject = so.gameObject;

@@ -144,9 +144,9 @@ public class UI_SceneManager : MonoBehaviour {
 	}
 
 	public void CollectAllObjects(){
-		// This checks the bare name, while saves go to name plus timestamp folders, so confirming
-		// still writes a new folder beside the old one.
-		if (Directory.Exists (scenePath+sceneName) ) {
+		// Saves go to name plus timestamp folders, so confirming still writes a new folder beside
+		// the old one.
+		if (Directory.GetDirectories (scenePath, sceneName + "#*").Length > 0) {
 			UI_Dialog.Open ("ALERT", "you’re about to overwrite a project with the same name.\nDo you want to proceed?\n The operation is undoable.", "OVERWRITE", this.gameObject);
 			return;
 		}
@@ -246,10 +246,10 @@ public class UI_SceneManager : MonoBehaviour {
 		// Waits one frame so the room template exists before height and objects are applied.
 		yield return null;
 
-		// Height splits at '.' into whole and fractional text, e.g. 3 × 0.85 = 2.55 gives "2" and
-		// "55"; the split depends on the current culture's decimal mark.
+		// Height splits at '.' into whole and fractional text, e.g. 3 × 0.9 = 2.7 gives "2" and
+		// "70"; the split depends on the current culture's decimal mark.
 		float heightConversion = 3 * roomInformation.roomHeight;
-		string[] height_gui = heightConversion.ToString().Split('.');
+		string[] height_gui = heightConversion.ToString("0.00").Split('.');
 		if (height_gui.Length >= 2) {
 			GUIManager.Instance.RoomHMain (height_gui [0]);
 			GUIManager.Instance.RoomHSecond (height_gui [1]);

@@ -525,7 +525,7 @@ public class UpdateLogic : MonoBehaviour
 
         
         
-         totalToDownload = jMapper["model"].Count-1;
+         totalToDownload = jMapper["model"].Count;
          totalDownloaded = 0;
 
          for (int i = 0; i < jMapper["model"].Count; i++)

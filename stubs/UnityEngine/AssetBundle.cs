@@ -65,7 +65,6 @@ namespace UnityEngine
 
         public bool Contains(string name) { return Resolve(name) != null; }
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-        public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
         public Object LoadAsset(string name, Type type)
         {
             string path = Resolve(name);

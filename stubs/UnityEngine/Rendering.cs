@@ -195,7 +195,7 @@ namespace UnityEngine
     public class Material : Object
     {
         static Material defaultMaterial;
-        internal static Material DefaultMaterial { get { return defaultMaterial ?? (defaultMaterial = new Material(Shader.Find("Standard")) { name = "Default-Material" }); } }
+        internal static Material DefaultMaterial { get { return defaultMaterial ?? (defaultMaterial = new Material(Shader.Find("Standard")) { name = "Default-Material", color = Color.white }); } }
 
         [SerializeField] Shader m_Shader;
         internal Dictionary<string, float> floats = new Dictionary<string, float>();
