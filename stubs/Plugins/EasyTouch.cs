@@ -6,7 +6,6 @@ using UnityEngine;
 
 public class Gesture
 {
-    public int fingerIndex;
     public int touchCount;
     public Vector2 position;
     public Vector2 startPosition;

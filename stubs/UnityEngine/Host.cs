@@ -70,7 +70,7 @@ namespace UnityEngine
         public static void LoadLevel(int index)
         {
             foreach (GameObject go in sceneObjects.ToArray())
-                if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
+                if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             sceneObjects.RemoveAll(g => g.destroyed);
             LoadedLevel = index;
             Time.timeSinceLevelLoad = 0;
@@ -288,8 +288,6 @@ namespace UnityEngine
         {
             invokes.Add(new Invocation { target = mb, method = method, at = Time.time + time, repeat = repeat });
         }
-        internal static void CancelInvoke(MonoBehaviour mb, string method) { invokes.RemoveAll(i => i.target == mb && (method == null || i.method == method)); }
-        internal static bool IsInvoking(MonoBehaviour mb, string method) { return invokes.Any(i => i.target == mb && i.method == method); }
 
         static void RunInvokes()
         {

@@ -33,8 +33,6 @@ namespace UnityEngine
         public Color backgroundColor { get { return m_Background; } set { m_Background = value; } }
         public float depth { get { return m_Depth; } set { m_Depth = value; } }
         public Rect pixelRect { get { return new Rect(m_Rect.x * Screen.width, m_Rect.y * Screen.height, m_Rect.width * Screen.width, m_Rect.height * Screen.height); } }
-        public int pixelWidth { get { return (int)pixelRect.width; } }
-        public int pixelHeight { get { return (int)pixelRect.height; } }
         public float aspect { get { return pixelRect.width / pixelRect.height; } }
 
         public Matrix4x4 projectionMatrix
@@ -42,7 +40,6 @@ namespace UnityEngine
             get { return customProjection ?? Matrix4x4.Perspective(m_FieldOfView, aspect, m_NearClip, m_FarClip); }
             set { customProjection = value; }
         }
-        public void ResetProjectionMatrix() { customProjection = null; }
         public Matrix4x4 worldToCameraMatrix
         {
             get { return Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1, 1, -1)) * transform.worldToLocalMatrix; }
@@ -127,7 +124,6 @@ namespace UnityEngine
     {
         [SerializeField] bool m_Enabled = true;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isTrigger { get; set; }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
         internal virtual bool Intersect(Vector3 origin, Vector3 dir, out RaycastHit hit) { hit = new RaycastHit(); return false; }
     }
@@ -174,14 +170,11 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool freezeRotation { get; set; }
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
     }
 
     public class Shader : Object
     {
         static readonly Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
-        public int maximumLOD { get; set; }
         public static Shader Find(string name)
         {
             Shader s;
@@ -202,7 +195,6 @@ namespace UnityEngine
         internal Dictionary<string, Color> colors = new Dictionary<string, Color>();
         internal Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         internal Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
-        internal Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
         public Material(Shader shader) { m_Shader = shader; }
         public Material(Material source)
@@ -213,7 +205,6 @@ namespace UnityEngine
             colors = new Dictionary<string, Color>(source.colors);
             textures = new Dictionary<string, Texture>(source.textures);
             scales = new Dictionary<string, Vector2>(source.scales);
-            offsets = new Dictionary<string, Vector2>(source.offsets);
         }
         /// <summary>From shader source text: the shader is the one named in its first quotes.</summary>
         public Material(string contents)
@@ -226,38 +217,25 @@ namespace UnityEngine
         public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-        public int renderQueue { get; set; } = 2000;
 
         public void SetFloat(string n, float value) { floats[n] = value; }
         public float GetFloat(string n) { float v; return floats.TryGetValue(n, out v) ? v : 0f; }
-        public void SetInt(string n, int value) { floats[n] = value; }
-        public int GetInt(string n) { return (int)GetFloat(n); }
         public void SetColor(string n, Color value) { colors[n] = value; }
         public Color GetColor(string n) { Color v; return colors.TryGetValue(n, out v) ? v : Color.clear; }
         public void SetTexture(string n, Texture value) { textures[n] = value; }
         public Texture GetTexture(string n) { Texture v; return textures.TryGetValue(n, out v) ? v : null; }
         public void SetTextureScale(string n, Vector2 value) { scales[n] = value; }
         public Vector2 GetTextureScale(string n) { Vector2 v; return scales.TryGetValue(n, out v) ? v : Vector2.one; }
-        public void SetTextureOffset(string n, Vector2 value) { offsets[n] = value; }
-        public Vector2 GetTextureOffset(string n) { Vector2 v; return offsets.TryGetValue(n, out v) ? v : Vector2.zero; }
         public bool HasProperty(string n) { return floats.ContainsKey(n) || colors.ContainsKey(n) || textures.ContainsKey(n) || scales.ContainsKey(n); }
         public bool SetPass(int pass) { return true; }
-        public void EnableKeyword(string keyword) { }
-        public void DisableKeyword(string keyword) { }
     }
 
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
     }
 
     /// <summary>Pixels are kept as RGBA bytes, top row first.</summary>
@@ -339,7 +317,6 @@ namespace UnityEngine
                     SetPixel(destX + x, destY + y, Host.ScreenColor);
         }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
     }
 
     public class Sprite : Object
@@ -348,7 +325,6 @@ namespace UnityEngine
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : string.Empty }; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot); }
     }
 
     public class Mesh : Object
@@ -438,7 +414,6 @@ namespace UnityEngine
         bool ownsMaterials;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
         public Material sharedMaterial { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { m_Materials = new[] { value }; ownsMaterials = false; } }
         public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); ownsMaterials = false; } }
         public Material material { get { return materials.FirstOrDefault(); } set { sharedMaterial = value; } }
@@ -472,7 +447,6 @@ namespace UnityEngine
     {
         public const int LINES = 1;
         public const int TRIANGLES = 4;
-        public const int QUADS = 7;
         static int mode;
         static UnityEngine.Color color = UnityEngine.Color.white;
         static readonly List<Vector3> vertices = new List<Vector3>();
@@ -480,18 +454,15 @@ namespace UnityEngine
         public static void Begin(int m) { mode = m; vertices.Clear(); }
         public static void Color(Color c) { color = c; }
         public static void Vertex3(float x, float y, float z) { vertices.Add(new Vector3(x, y, z)); }
-        public static void Vertex(Vector3 v) { vertices.Add(v); }
         public static void End() { Host.GLPrimitives.Add(new GLPrimitive { mode = mode, color = color, vertices = vertices.ToArray() }); }
         public static void PushMatrix() { }
         public static void PopMatrix() { }
-        public static void LoadOrtho() { }
     }
 
     public static class RenderSettings
     {
         public static Material skybox { get; set; }
         public static Rendering.AmbientMode ambientMode { get; set; }
-        public static Color ambientLight { get; set; }
     }
 
     public class ReflectionProbe : Behaviour
@@ -503,7 +474,6 @@ namespace UnityEngine
 
     public class Light : Behaviour
     {
-        public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
     }
 

@@ -16,12 +16,10 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get { return Host.FrameTime; } }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         internal static void Advance()
         {
@@ -41,7 +39,6 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -54,7 +51,7 @@ namespace UnityEngine
         static readonly bool[] nextHeld = new bool[3];
         static Vector3 nextMouse;
         static Touch[] current = new Touch[0], next = new Touch[0];
-        static HashSet<KeyCode> keys = new HashSet<KeyCode>(), lastKeys = new HashSet<KeyCode>(), nextKeys = new HashSet<KeyCode>();
+        static HashSet<KeyCode> keys = new HashSet<KeyCode>(), nextKeys = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; private set; }
         public static bool GetMouseButton(int button) { return held[button]; }
@@ -62,11 +59,7 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return up[button]; }
         public static int touchCount { get { return current.Length; } }
         public static Touch[] touches { get { return (Touch[])current.Clone(); } }
-        public static Touch GetTouch(int index) { return current[index]; }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !lastKeys.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && lastKeys.Contains(key); }
-        public static bool multiTouchEnabled { get; set; } = true;
 
         /// <summary>Host side: the pointer and which mouse buttons are held in the next frame.</summary>
         public static void HostSetMouse(Vector2 position, bool left, bool right = false)
@@ -89,7 +82,6 @@ namespace UnityEngine
                 up[i] = !held[i] && wasHeld[i];
             }
             current = next;
-            lastKeys = keys;
             keys = new HashSet<KeyCode>(nextKeys);
         }
         internal static void EndFrame()
@@ -111,7 +103,6 @@ namespace UnityEngine
         public static int width { get; private set; } = 1024;
         public static int height { get; private set; } = 768;
         public static int sleepTimeout { get; set; }
-        public static float dpi { get { return 132f; } }
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
     }
 
@@ -130,24 +121,19 @@ namespace UnityEngine
             Application.RaiseLog(text, type);
         }
         public static void Log(object message) { Write(LogType.Log, message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, message); }
         public static void LogException(Exception e)
         {
             string at = (e.StackTrace ?? string.Empty).Split('\n').FirstOrDefault()?.Trim();
             Write(LogType.Exception, e.GetType().Name + ": " + e.Message + (string.IsNullOrEmpty(at) ? string.Empty : " (" + at + ")"));
         }
         public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-    public enum RuntimePlatform { LinuxPlayer = 13, Android = 11 }
 
     public static class Application
     {
@@ -164,9 +150,6 @@ namespace UnityEngine
         public static string dataPath { get; set; } = Path.Combine(Path.GetTempPath(), "configurator-app");
         public static int targetFrameRate { get; set; }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
         public static int loadedLevel { get { return Host.LoadedLevel; } }
 
         public static void LoadLevel(int index) { Host.RequestLevel(index); }
@@ -223,7 +206,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out v) && v.StartsWith(prefix) ? v.Substring(prefix.Length) : null;
         }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetString(string key, string value) { Set(key, "s:" + value); }
         public static string GetString(string key) { return GetString(key, string.Empty); }
@@ -231,8 +213,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, "i:" + value); }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { string v = Get(key, "i:"); return v == null ? defaultValue : int.Parse(v); }
-        public static void SetFloat(string key, float value) { Set(key, "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
-        public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, "f:"); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
     }
 
     public class YieldInstruction { }
@@ -252,7 +232,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 
     /// <summary>A real HTTP GET, started at once; the frame loop waits for it to end before the next
@@ -289,7 +268,6 @@ namespace UnityEngine
         public string error { get { return isDone ? failure : null; } }
         public byte[] bytes { get { return isDone && data != null ? data : new byte[0]; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public void Dispose() { }
     }
 
@@ -316,13 +294,7 @@ namespace UnityEngine
     public struct LayerMask
     {
         static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "NotRender" };
-        [SerializeField] int m_Mask;
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-        public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
         public static int NameToLayer(string layerName) { return names.IndexOf(layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < names.Count ? names[layer] : string.Empty; }
-        public static int GetMask(params string[] layerNames) { return layerNames.Select(NameToLayer).Where(i => i >= 0).Aggregate(0, (m, i) => m | (1 << i)); }
     }
 
     public static class SystemInfo
@@ -340,7 +312,6 @@ namespace UnityEngine
             }
         }
         public static string operatingSystem { get { return System.Runtime.InteropServices.RuntimeInformation.OSDescription; } }
-        public static string deviceModel { get { return Environment.MachineName; } }
     }
 
     public static class QualitySettings
@@ -365,8 +336,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute

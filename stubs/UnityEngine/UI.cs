@@ -10,12 +10,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public struct UIVertex
-    {
-        public Vector3 position;
-        public Color32 color;
-        public Vector2 uv0;
-    }
+    public struct UIVertex { }
 
     public class GUIStyle { }
     public sealed class GUILayoutOption
@@ -27,7 +22,6 @@ namespace UnityEngine
     public static class GUI
     {
         public static void Label(Rect position, string text) { Host.GuiLabels.Add(new KeyValuePair<Rect, string>(position, text)); }
-        public static void Label(Rect position, string text, GUIStyle style) { Label(position, text); }
     }
 
     public static class GUILayout
@@ -37,7 +31,6 @@ namespace UnityEngine
         public static GUILayoutOption Height(float height) { return new GUILayoutOption(height); }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { nextY = 0; return scrollPosition; }
         public static void EndScrollView() { }
-        public static void Label(string text, params GUILayoutOption[] options) { Label(text, null, options); }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options)
         {
             Host.GuiLabels.Add(new KeyValuePair<Rect, string>(new Rect(0, nextY, 400, 20), text));
@@ -86,10 +79,6 @@ namespace UnityEngine.Events
     {
         [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
-        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
-        public Object GetPersistentTarget(int index) { return m_PersistentCalls[index].m_Target; }
-        public string GetPersistentMethodName(int index) { return m_PersistentCalls[index].m_MethodName; }
-
         /// <summary>Scene set-up (the host): a call of target.method with the event's argument.</summary>
         public void AddPersistentListener(Object target, string methodName)
         {
@@ -125,33 +114,20 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
-        public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke()
         {
             InvokePersistent(new object[0]);
-            foreach (UnityAction a in listeners.ToArray()) a();
         }
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T0 arg0)
         {
             InvokePersistent(new object[] { arg0 });
-            foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0);
         }
     }
-
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 }
 
 namespace UnityEngine.EventSystems
@@ -159,11 +135,6 @@ namespace UnityEngine.EventSystems
     public class UIBehaviour : MonoBehaviour
     {
         public virtual bool IsActive() { return isActiveAndEnabled; }
-    }
-
-    public class EventSystem : UIBehaviour
-    {
-        public static EventSystem current { get; set; }
     }
 }
 
@@ -208,7 +179,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] Color m_Color = Color.white;
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         protected virtual void OnFillVBO(List<UIVertex> vbo) { }
         public virtual void SetNativeSize() { }
@@ -226,7 +196,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] Texture m_Texture;
         public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
-        public Texture mainTexture { get { return m_Texture; } }
         /// <summary>Takes the texture's own size.</summary>
         public override void SetNativeSize()
         {
@@ -238,18 +207,14 @@ namespace UnityEngine.UI
     {
         [SerializeField] string m_Text = string.Empty;
         public virtual string text { get { return m_Text; } set { m_Text = value ?? string.Empty; } }
-        public int fontSize { get; set; } = 14;
     }
 
     public class Selectable : UIBehaviour
     {
         [SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         [SerializeField] bool m_Interactable = true;
-        [SerializeField] Graphic m_TargetGraphic;
         public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
-        public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
         public virtual bool IsInteractable() { return m_Interactable; }
     }
 
@@ -271,7 +236,6 @@ namespace UnityEngine.UI
         [SerializeField] bool m_IsOn;
         [SerializeField] ToggleGroup m_Group;
         [SerializeField] ToggleEvent m_OnValueChanged = new ToggleEvent();
-        public Graphic graphic;
 
         public ToggleEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public ToggleGroup group { get { return m_Group; } set { m_Group = value; } }
@@ -305,8 +269,6 @@ namespace UnityEngine.UI
             foreach (Toggle t in Object.FindObjectsOfType<Toggle>())
                 if (t != toggle && t.group == this) t.isOn = false;
         }
-        public bool AnyTogglesOn() { return Object.FindObjectsOfType<Toggle>().Any(t => t.group == this && t.isOn); }
-        public void SetAllTogglesOff() { foreach (Toggle t in Object.FindObjectsOfType<Toggle>()) if (t.group == this) t.isOn = false; }
     }
 
     public class Scrollbar : Selectable
@@ -315,7 +277,6 @@ namespace UnityEngine.UI
         [SerializeField] float m_Value, m_Size = 0.2f;
         [SerializeField] int m_NumberOfSteps;
         [SerializeField] ScrollEvent m_OnValueChanged = new ScrollEvent();
-        public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public float value
         {
             get { return m_Value; }
@@ -354,7 +315,6 @@ namespace UnityEngine.UI
         [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; } }
         public string text
         {
@@ -372,12 +332,8 @@ namespace UnityEngine.UI
 
     public class LayoutElement : UIBehaviour
     {
-        public float minWidth { get; set; } = -1;
         public float minHeight { get; set; } = -1;
-        public float preferredWidth { get; set; } = -1;
         public float preferredHeight { get; set; } = -1;
-        public float flexibleWidth { get; set; } = -1;
-        public float flexibleHeight { get; set; } = -1;
     }
 
     public abstract class LayoutGroup : UIBehaviour
@@ -385,12 +341,8 @@ namespace UnityEngine.UI
         [SerializeField] RectOffset m_Padding = new RectOffset();
         public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
     }
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        public float spacing { get; set; }
-    }
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
     public abstract class BaseMeshEffect : UIBehaviour { }
     public class Shadow : BaseMeshEffect
