@@ -27,7 +27,16 @@ namespace Tests
         public readonly string Url;
         public readonly string Folder;
 
-        public static ContentServer Shared { get { return shared ?? (shared = new ContentServer(Path.Combine(Root, "stubs", "server"))); } }
+        public static ContentServer Shared
+        {
+            get
+            {
+                if (shared != null) return shared;
+                shared = new ContentServer(Path.Combine(Root, "stubs", "server"));
+                AppDomain.CurrentDomain.ProcessExit += (s, e) => shared.Dispose();
+                return shared;
+            }
+        }
 
         public ContentServer(string folder)
         {
