@@ -102,9 +102,7 @@ namespace RoomHost
         public static Texture2D Blank(string name, int w, int h, Color c)
         {
             var t = new Texture2D(w, h) { name = name };
-            for (int y = 0; y < h; y++)
-                for (int x = 0; x < w; x++)
-                    t.SetPixel(x, y, c);
+            t.SetPixels32(Enumerable.Repeat((Color32)c, w * h).ToArray());
             return t;
         }
 

@@ -316,6 +316,15 @@ namespace UnityEngine
                 for (int x = 0; x < (int)source.width; x++)
                     SetPixel(destX + x, destY + y, Host.ScreenColor);
         }
+        /// <summary>Every pixel, bottom row first.</summary>
+        public void SetPixels32(Color32[] colors)
+        {
+            for (int i = 0; i < colors.Length; i++)
+            {
+                int o = ((height - 1 - i / width) * width + i % width) * 4;
+                pixels[o] = colors[i].r; pixels[o + 1] = colors[i].g; pixels[o + 2] = colors[i].b; pixels[o + 3] = colors[i].a;
+            }
+        }
         public void Apply() { }
     }
 
