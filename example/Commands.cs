@@ -69,7 +69,7 @@ namespace RoomHost
         /// <summary>The active object with that name, or whose path ends with it ("Parent/Child").</summary>
         public static GameObject Find(string name)
         {
-            IEnumerable<GameObject> live = Show.Roots().SelectMany(r => Show.Active(r));
+            List<GameObject> live = Show.Roots().SelectMany(r => Show.Active(r)).ToList();
             GameObject found = live.FirstOrDefault(g => g.name == name)
                 ?? live.FirstOrDefault(g => Host.PathOf(g).EndsWith("/" + name.TrimStart('/')));
             var nth = System.Text.RegularExpressions.Regex.Match(name, @"^(.+)\[(\d+)\]$");

@@ -48,7 +48,7 @@ namespace RoomHost
             return grid;
         }
 
-        static void BuildMainMenu(CameraSetup cameraSetup, CustomizableRoomLogic rooms, DeviceHandler device, UI_SceneManager scenes)
+        static void BuildMainMenu(GUIManager gui, CameraSetup cameraSetup, CustomizableRoomLogic rooms, DeviceHandler device, ObjectModify objectModify)
         {
             GameObject backgroundCanvas = Kit.Ui("BackgroundCanvas", null, W / 2f, H / 2f, W, H);
             RawImage bg = Kit.Raw("Background", backgroundCanvas.transform, W / 2f, H / 2f, W, H);
@@ -88,13 +88,13 @@ namespace RoomHost
             device.transparent = Kit.Ui("Shade", canvas, W / 2f, H / 2f, W, H, false);
             Kit.Button("PerspectiveButton", set.transform, cameraSetup, "SetPerspective", null, "PERSPECTIVE", W / 2f - 300, 160);
             Kit.Button("RotateButton", set.transform, cameraSetup, "LoadCompleted2D", null, "ROTATE", W / 2f - 150, 160);
-            Kit.Button("HeightOpenButton", set.transform, guiManager, "SetNewHeight", true, "HEIGHT", W / 2f, 160);
+            Kit.Button("HeightOpenButton", set.transform, gui, "SetNewHeight", true, "HEIGHT", W / 2f, 160);
             Button done = Kit.Button("DoneButton", set.transform, cameraSetup, "RoomHSetted", null, "DONE", W / 2f + 150, 160);
             Kit.Call(done, set, "SetActive", false);
 
             // Handles of the room box on screen (ObjectModify.UpdateGUIRoom).
             Transform handles = Kit.Ui("Handles", set.transform, W / 2f, H / 2f, W, H).transform;
-            modifier.positionRotation = new[]
+            objectModify.positionRotation = new[]
             {
                 (RectTransform)Kit.Ui("HandleLeft", handles, 0, 0, 30, 30).transform, (RectTransform)Kit.Ui("HandleRight", handles, 0, 0, 30, 30).transform,
                 (RectTransform)Kit.Ui("HandleTop", handles, 0, 0, 30, 30).transform, (RectTransform)Kit.Ui("HandleBottom", handles, 0, 0, 30, 30).transform,
@@ -293,10 +293,7 @@ namespace RoomHost
             Kit.Call(thumb, thumbItem, "SendMessageTo");
             thumbItem.content_image = Kit.Raw("ThumbRowImage", thumb.transform, 300, height / 2f - 10, 64, 64);
             thumbItem.content_text = Kit.Label("ThumbRowText", thumb.transform, "", 300, height / 2f - 50, 80, 20);
-            var click = thumb.gameObject.AddComponent<ButtonBehaviorOnClick>();
-            click.myButton = thumb;
-            click.toActiveOnSelected = new GameObject[0];
-            Kit.Call(thumb, click, "SetFunction", true);
+            CallsItsFunction(thumb);
             covering.MaterialThumbTemplate = thumb.gameObject;
             covering.gridParents = thumbs;
             covering.gridObjectTemplate = thumb.gameObject;
@@ -309,12 +306,18 @@ namespace RoomHost
             Button finish = Kit.Button("FinishRow", thumbs, null, null, null, null, 300, height / 2f - 20, 80, 90, false);
             Kit.Ui("FinishThumb", finish.transform, 300, height / 2f - 10, 64, 64).AddComponent<Image>();
             Kit.Label("FinishText", finish.transform, "", 300, height / 2f - 50, 80, 20);
-            var finishClick = finish.gameObject.AddComponent<ButtonBehaviorOnClick>();
-            finishClick.myButton = finish;
-            finishClick.toActiveOnSelected = new GameObject[0];
-            Kit.Call(finish, finishClick, "SetFunction", true);
+            CallsItsFunction(finish);
             rooms.textureColorTemplate = finish.gameObject;
             rooms.textureScrollBar = thumbs;
+        }
+
+        /// <summary>A thumbnail's click runs the function CoveringManagement or CustomizableRoomLogic names.</summary>
+        static void CallsItsFunction(Button b)
+        {
+            var click = b.gameObject.AddComponent<ButtonBehaviorOnClick>();
+            click.myButton = b;
+            click.toActiveOnSelected = new GameObject[0];
+            Kit.Call(b, click, "SetFunction", true);
         }
 
         static void BuildModal(ModalHandler modal)
@@ -328,10 +331,10 @@ namespace RoomHost
             modal.cancellButton = Kit.Button("ModalCancel", m, modal, "HideModal", null, "CANCEL", W / 2f - 100, H / 2f - 80).GetComponentInChildren<Text>(true);
         }
 
-        static void BuildScenes(GUIManager gui, UI_SceneManager scenes)
+        static void BuildScenes(GUIManager gui, UI_SceneManager scenes, CameraSetup cameraSetup)
         {
             scenes.canvas = canvas.gameObject;
-            scenes.rawImageInfo = Object.FindObjectOfType<CameraSetup>().backGround43;
+            scenes.rawImageInfo = cameraSetup.backGround43;
             GameObject save = Kit.Ui("SavePanel", canvas, W / 2f, H / 2f + 100, 400, 150, false);
             Kit.Field("SceneNameField", save.transform, scenes, "SetSceneName", "", W / 2f, H / 2f + 120, 300, 40);
             Button confirm = Kit.Button("SaveConfirmButton", save.transform, scenes, "SaveScene", null, "SAVE", W / 2f, H / 2f + 60);

@@ -16,9 +16,6 @@ namespace RoomHost
     {
         static int W, H;
         static Transform canvas;
-        static GUIManager guiManager;
-        static CustomizableRoomLogic roomLogic;
-        static ObjectModify modifier;
         static Button openSaved;
 
         public static void Build(Settings settings)
@@ -35,9 +32,6 @@ namespace RoomHost
             var covering = Kit.Go("CoveringManagement").AddComponent<CoveringManagement>();
             var catalogue = Kit.Go("GestioneListini").AddComponent<GestioneListiniModelloVersione>();
             var rooms = Kit.Go("CustomizableRoomLogic").AddComponent<CustomizableRoomLogic>();
-            guiManager = gui;
-            roomLogic = rooms;
-            modifier = objectModify;
             Kit.Go("ObjectInformation").AddComponent<ObjectInformation>();
             Kit.Go("InputLogic").AddComponent<InputLogic>();
             var device = Kit.Go("DeviceHandler").AddComponent<DeviceHandler>();
@@ -52,7 +46,7 @@ namespace RoomHost
             canvas = Kit.Ui("Canvas", null, W / 2f, H / 2f, W, H).transform;
             UI_Dialog dialog = Dialogs.BuildDialog(canvas);
             BuildHeader(gui, modal, scenes, header, roomCube);
-            BuildMainMenu(cameraSetup, rooms, device, scenes);
+            BuildMainMenu(gui, cameraSetup, rooms, device, objectModify);
             BuildHeight(gui, cameraSetup);
             BuildCatalogue(gui, catalogue);
             BuildSceneList(gui, inspector, objectModify);
@@ -60,9 +54,9 @@ namespace RoomHost
             BuildCoveringBar(gui, covering, rooms, infoBar);
             BuildTemplates(gui, rooms);
             BuildModal(modal);
-            BuildScenes(gui, scenes);
+            BuildScenes(gui, scenes, cameraSetup);
             gui.dialogActive = dialog.mainObject;
-            RegisterResources(covering);
+            RegisterResources(covering, rooms);
         }
 
         // ---- world: cameras, lights, room box ----
@@ -178,10 +172,10 @@ namespace RoomHost
 
         // ---- resources the scripts load by name ----
 
-        static void RegisterResources(CoveringManagement covering)
+        static void RegisterResources(CoveringManagement covering, CustomizableRoomLogic rooms)
         {
             Resources.HostRegister("#MultyPlane", MultyPlane("#MultyPlane"));
-            foreach (CustomizableRoomLogic.MaterialWithThumb finish in roomLogic.floorMaterials.Concat(roomLogic.wallMaterials).Concat(roomLogic.fwcolors))
+            foreach (CustomizableRoomLogic.MaterialWithThumb finish in rooms.floorMaterials.Concat(rooms.wallMaterials).Concat(rooms.fwcolors))
                 Resources.HostRegister(finish._name, Kit.Blank(finish._name, finish.thumb.texture.GetPixel(0, 0)));
             foreach (string name in covering.defaulMaterials.Concat(LibraryMaterialNames()))
                 Resources.HostRegister("Materials/" + name, Kit.Blank(name, Color.white));

@@ -10,12 +10,6 @@ namespace Tests
     {
         static readonly Color Grigio = new Color(0.55f, 0.55f, 0.53f, 1f);
 
-        static void Place(string list, string category, string model, string version)
-        {
-            Game.Run("click AddItemButton", "wait 0.2", "click CreateListFromJSON_" + list, "wait 0.2", "click CreateCategoryFromJSON_" + category,
-                     "wait 0.2", "click PRODUCT_" + model, "wait 0.2", "click VERSION_" + version, "wait 1");
-        }
-
         static MeshRenderer Part(string name)
         {
             GameObject go = GameObject.CreatePrimitive(PrimitiveType.Cube);
@@ -32,8 +26,8 @@ namespace Tests
         public void TapSelectsAPieceAndDoubleTapOpensItsInfoBar()
         {
             Game.StartLevel1();
-            Place("studio", "chairs", "piuma", "P01");
-            Place("casa", "sofas", "linea", "L01");
+            Game.Place("studio", "chairs", "piuma", "P01");
+            Game.Place("casa", "sofas", "linea", "L01");
 
             Game.Run("tap @linea_l01(Clone)", "wait 0.5");
             Assert.StartsWith("_Emission", Game.Find<MeshRenderer>("linea_l01(Clone)/seat 1").material.name);
@@ -59,7 +53,7 @@ namespace Tests
         public void ChoosingAThumbnailCoversThePart()
         {
             Game.StartLevel1();
-            Place("casa", "sofas", "linea", "L01");
+            Game.Place("casa", "sofas", "linea", "L01");
             Game.Run("doubletap @linea_l01(Clone)", "wait 1", "click CoveringRow(Clone)", "wait 1");
             CoveringManagement cm = CoveringManagement.Instance;
             Assert.Equal("TESSUTI", Game.Text("MaterialLibraryName"));

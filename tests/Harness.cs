@@ -171,6 +171,15 @@ namespace Tests
             return s;
         }
 
+        /// <summary>The typed clicks that place a variant from the catalogue.</summary>
+        public static string[] Variant(string list, string category, string model, string version)
+        {
+            return new[] { "click AddItemButton", "wait 1", "click CreateListFromJSON_" + list, "wait 1", "click CreateCategoryFromJSON_" + category,
+                           "wait 1", "click PRODUCT_" + model, "wait 1", "click VERSION_" + version, "wait 3" };
+        }
+
+        public static void Place(string list, string category, string model, string version) { Run(Variant(list, category, model, version)); }
+
         public static string Run(params string[] commands)
         {
             var output = new StringWriter();

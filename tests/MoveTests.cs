@@ -12,8 +12,7 @@ namespace Tests
         /// <summary>Places a linea variant from the catalogue; the piece lands at (0, 0, -2.5).</summary>
         static SelectableObject Place(string version)
         {
-            Game.Run("click AddItemButton", "wait 1", "click CreateListFromJSON_casa", "wait 1", "click CreateCategoryFromJSON_sofas", "wait 1",
-                "click PRODUCT_linea", "wait 1", "click VERSION_" + version, "wait 3");
+            Game.Place("casa", "sofas", "linea", version);
             return Commands.Find("linea_" + version.ToLower() + "(Clone)").GetComponentInParent<SelectableObject>();
         }
 

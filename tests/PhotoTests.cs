@@ -47,8 +47,8 @@ namespace Tests
             Game.Run("type MetresField 2", "type CentimetresField 50");
             Assert.Equal("2.5 m", Game.Text("HeightLabel"));
 
-            Game.Run("click HeightSetButton", "click DoneButton", "click AddItemButton", "wait 1", "click CreateListFromJSON_casa", "wait 1",
-                     "click CreateCategoryFromJSON_tables", "wait 1", "click PRODUCT_tavolo", "wait 1", "click VERSION_T01", "wait 2");
+            Game.Run("click HeightSetButton", "click DoneButton");
+            Game.Place("casa", "tables", "tavolo", "T01");
             Assert.False(Game.Find<MeshRenderer>("RoomBox").enabled);
             Assert.Empty(Lines());
             Assert.Equal(1.2f, CameraSetup.Instance.customScaler, 3);

@@ -11,12 +11,7 @@ namespace Tests
 {
     public class PlacementTests
     {
-        static string[] Variant(string list, string category, string model, string version)
-        {
-            return new[] { "click AddItemButton", "wait 1", "click CreateListFromJSON_" + list, "wait 1", "click CreateCategoryFromJSON_" + category,
-                           "wait 1", "click PRODUCT_" + model, "wait 1", "click VERSION_" + version, "wait 3" };
-        }
-        static readonly string[] Linea = Variant("casa", "sofas", "linea", "L01"), Piuma = Variant("studio", "chairs", "piuma", "P01");
+        static readonly string[] Linea = Game.Variant("casa", "sofas", "linea", "L01"), Piuma = Game.Variant("studio", "chairs", "piuma", "P01");
 
         static SelectableObject[] Pieces() { return Object.FindObjectsOfType<SelectableObject>(); }
         static SelectableObject Piece(string model) { return Pieces().Single(p => p.rotableTransform.name.StartsWith(model)); }

@@ -8,7 +8,7 @@ namespace Tests
 {
     public class SceneTests
     {
-        static readonly string[] AddL01 = { "click AddItemButton", "wait 1", "click CreateListFromJSON_casa", "wait 1", "click CreateCategoryFromJSON_sofas", "wait 1", "click PRODUCT_linea", "wait 1", "click VERSION_L01", "wait 3" };
+        static readonly string[] AddL01 = Game.Variant("casa", "sofas", "linea", "L01");
 
         static string Saves(Settings s) { return Path.Combine(s.DataPath, "SAVE"); }
 
@@ -45,7 +45,7 @@ namespace Tests
         {
             Settings s = PhotoRoom();
             Game.Run(AddL01);
-            Game.Run(AddL01.Take(3).Concat(new[] { "click CreateListFromJSON_studio", "wait 1", "click CreateCategoryFromJSON_sofas", "wait 1", "click PRODUCT_ampio", "wait 1", "click VERSION_A01", "wait 3" }).ToArray());
+            Game.Place("studio", "sofas", "ampio", "A01");
             Game.Run("click ROW_L01", "click InfoButton", "wait 0.5", "click CoveringRow(Clone)", "wait 1", "click MAT_LINO", "wait 1", "click ThumbRow(Clone)", "wait 1", "tap 300 450");
             Assert.Equal("lino lino_grigio", Piece("linea").furniture.coveringParts.allAvailablePart[0].material_name);
             SelectableObject ampio = Piece("ampio");

@@ -44,9 +44,8 @@ namespace Tests
             Assert.True(Game.Active("HomeButton") && Game.Active("SaveSceneButton"));
 
             Game.StartLevel1();
-            Game.Run("click TemplatesButton", "click TemplateRow(Clone)[2]", "wait 1", "click AddItemButton", "wait 1",
-                "click CreateListFromJSON_casa", "wait 1", "click CreateCategoryFromJSON_sofas", "wait 1",
-                "click PRODUCT_linea", "wait 1", "click VERSION_L01", "wait 3");
+            Game.Run("click TemplatesButton", "click TemplateRow(Clone)[2]", "wait 1");
+            Game.Place("casa", "sofas", "linea", "L01");
             MouseOrbitImproved orbit = MouseOrbitImproved.instance;
             Assert.False(Game.Active("SaveSceneButton"));
             Assert.Equal("CAMERA_TARGET", orbit.target.name);
