@@ -53,6 +53,7 @@ namespace RoomHost
             GameObject backgroundCanvas = Kit.Ui("BackgroundCanvas", null, W / 2f, H / 2f, W, H);
             RawImage bg = Kit.Raw("Background", backgroundCanvas.transform, W / 2f, H / 2f, W, H);
             bg.color = Color.clear;
+            bg.texture = Kit.Blank("Background", 4, 3, Color.white);
             cameraSetup.backGround43 = bg;
             cameraSetup.canvas = (RectTransform)backgroundCanvas.transform;
             cameraSetup.setAltezzaSoffitto = 1f;

@@ -101,7 +101,8 @@ public class DeviceHandler : MonoBehaviour
         room2Save.altezzaPavimento = RoomCube.Instance.altezzaPavimento;
         room2Save.pareteSinistra = RoomCube.Instance.pareteSinistra;
         room2Save.pareteDestra = RoomCube.Instance.pareteDestra;
-        room2Save.roomHeight = CameraSetup.Instance.heightBasedOnScreen;
+        // Saved divided by 3 as RoomHSetted leaves it; a template or demo room never runs it.
+        room2Save.roomHeight = CameraSetup.Instance.heightSetted ? CameraSetup.Instance.heightBasedOnScreen : CameraSetup.Instance.heightBasedOnScreen / 3;
         room2Save.roomPosition = UI_SceneManager.Vector3ToFloat(room.transform.position);
         room2Save.roomRotation = UI_SceneManager.Vector3ToFloat(room.transform.eulerAngles);
         room2Save.cameraRotation = UI_SceneManager.Vector3ToFloat(camera.transform.eulerAngles);

@@ -22,8 +22,8 @@ public class UI_SceneManager : MonoBehaviour {
 		public RoomInformation roomInformation;
 		public byte[] rawJpegBackground;
 		/// <summary>
-		/// Keyed by each object's asset path, so two pieces sharing one asset path would make Add
-		/// throw during save.
+		/// Keyed by each object's asset path plus "#" and its index, so pieces sharing one asset
+		/// path keep an entry each; the reopen loads the part before "#".
 		/// </summary>
 		public Dictionary<string,GammaVersione> asset_db;
 	}
@@ -88,6 +88,12 @@ public class UI_SceneManager : MonoBehaviour {
 			ConfirmCollectAllObjects ();
 		}
 		
+	}
+	/// <summary>
+	/// CANCEL on the overwrite question hides the loading dialog that SaveScene opened.
+	/// </summary>
+	public void OnDialogCancel(string message){
+		DeviceHandler.Instance.ShowLoading (false);
 	}
 	/// <summary>
 	/// If the list is empty after a delete, it leaves the open screen through its back button.
@@ -194,8 +200,9 @@ public class UI_SceneManager : MonoBehaviour {
 				}
 				actual.default_mat_category = covering.default_mat_category;
 				actual.default_mat_name = covering.default_mat_name;
-				if (covering.material_name != "none") {
-					// Expects "category name" with at least one space; with none, shift[1] throws.
+				// A chosen covering is "category name"; an accessory part keeps its one-word material
+				// group here, and its defaults stay.
+				if (covering.material_name != "none" && covering.material_name.Contains (" ")) {
 					string[] shift = covering.material_name.Split (' ');
 					actual.default_mat_category = shift [0];
 					actual.default_mat_name = shift [1];
@@ -210,7 +217,7 @@ public class UI_SceneManager : MonoBehaviour {
 				version.partiDaRivestire.Add (actual);
 			}
 			gammaVersions.Add (version);
-			outFile.asset_db.Add (obj.assetPath, version);
+			outFile.asset_db.Add (obj.assetPath + "#" + outFile.asset_db.Count, version);
 		}
 
 
@@ -261,7 +268,7 @@ public class UI_SceneManager : MonoBehaviour {
 		CameraSetup.Instance.RoomHSetted ();
 
 		foreach (string key in scene.asset_db.Keys) {
-			string assetname=key;
+			string assetname=key.Split ('#') [0];
 			GammaVersione gammaVersion = scene.asset_db [key];
 			// Objects are built one at a time, each finished before the next begins.
 			yield return StartCoroutine (CameraSetup.Instance.CreateSimpleCubeWithSize (assetname, gammaVersion));

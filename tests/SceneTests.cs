@@ -40,17 +40,33 @@ namespace Tests
             return Object.FindObjectsOfType<SelectableObject>().Single(o => o.assetPath.Contains(asset));
         }
 
-        [Fact]
-        public void SavedRoomComesBackInAFreshLevel()
+        static SelectableObject[] Pieces(string asset)
         {
+            return Object.FindObjectsOfType<SelectableObject>().Where(o => o.assetPath.Contains(asset)).ToArray();
+        }
+
+        static void Reopen(Settings s)
+        {
+            Game.Start(s);
+            Assert.True(Game.RunUntilLevel(1));
+            Game.Run("wait 1", "click OpenSavedButton", "click OpenRow(Clone)", "wait 4");
+            Assert.False(Game.Active("OpenScreen"));
+        }
+
+        [Fact]
+        public void SavedRoomsComeBackInAFreshLevel()
+        {
+            // A photo room with a custom-layout piece, whose stitch part has a one-word material
+            // group, and two pieces of one variant: one re-covered, one moved.
             Settings s = PhotoRoom();
             Game.Run(AddL01);
-            Game.Place("studio", "sofas", "ampio", "A01");
+            Game.Place("casa", "sofas", "linea", "L02");
+            Game.Run(AddL01);
             Game.Run("click ROW_L01", "click InfoButton", "wait 0.5", "click CoveringRow(Clone)", "wait 1", "click MAT_LINO", "wait 1", "click ThumbRow(Clone)", "wait 1", "tap 300 450");
-            Assert.Equal("lino lino_grigio", Piece("linea").furniture.coveringParts.allAvailablePart[0].material_name);
-            SelectableObject ampio = Piece("ampio");
-            ampio.transform.position = new Vector3(1, 0, -2);
-            ampio.rotableTransform.eulerAngles = new Vector3(0, 30, 0);
+            SelectableObject moved = Pieces("linea_l01").Single(p => p.furniture.coveringParts.allAvailablePart[0].material_name == "none");
+            moved.transform.position = new Vector3(1, 0, -2);
+            moved.rotableTransform.eulerAngles = new Vector3(0, 30, 0);
+            Color stitch = Piece("linea_l02").furniture.coveringParts.allAvailablePart[1].allRenderer[0].material.color;
             Save("Kitchen");
 
             string folder = Directory.GetDirectories(Saves(s)).Single();
@@ -58,19 +74,26 @@ namespace Tests
             Assert.True(File.Exists(Path.Combine(folder, "image.jpg")));
             Assert.Contains("\"scene_ID\":\"Kitchen\"", File.ReadAllText(Path.Combine(folder, "descriptor.txt")));
 
-            Game.Start(s);
-            Assert.True(Game.RunUntilLevel(1));
-            Game.Run("wait 1", "click OpenSavedButton", "click OpenRow(Clone)", "wait 4");
-            Assert.False(Game.Active("OpenScreen"));
+            Reopen(s);
             Assert.Equal((300, 225), (CameraSetup.Instance.backGround43.texture.width, CameraSetup.Instance.backGround43.texture.height));
             Assert.Equal(180f, RoomCube.Instance.cubeMesh.transform.eulerAngles.y, 2);
             Assert.Equal(0.9f, CameraSetup.Instance.heightBasedOnScreen, 3);
             Assert.Equal("2.7 m", GUIManager.Instance.hLabel.text);
-            Assert.Equal(new Vector3(1, 0, -2), Piece("ampio").transform.position);
-            Assert.Equal(30f, Piece("ampio").rotableTransform.eulerAngles.y, 2);
-            CoveringOBJ part = Piece("linea").furniture.coveringParts.allAvailablePart[0];
-            Assert.Equal("lino_grigio", part.default_mat_name);
+            Assert.Equal(3, Object.FindObjectsOfType<SelectableObject>().Length);
+            Assert.Contains(Pieces("linea_l01"), p => p.transform.position == new Vector3(1, 0, -2) && Mathf.Abs(p.rotableTransform.eulerAngles.y - 30) < 0.01f);
+            CoveringOBJ part = Pieces("linea_l01").Select(p => p.furniture.coveringParts.allAvailablePart[0]).Single(c => c.default_mat_name == "lino_grigio");
             Assert.All(part.allRenderer, r => Assert.Equal("lino_grigio_diffuse", r.material.mainTexture.name));
+            CoveringOBJ stitching = Piece("linea_l02").furniture.coveringParts.allAvailablePart[1];
+            Assert.Equal(("stitching", "stitching_bianco", stitch), (stitching.default_mat_category, stitching.default_mat_name, stitching.allRenderer[0].material.color));
+            Assert.Empty(Game.Errors());
+
+            // A demo room (a piece placed from the main page, no picture) keeps its pieces' scale.
+            s = Game.StartLevel1();
+            Game.Run(AddL01);
+            Vector3 scale = Piece("linea").transform.localScale;
+            Save("Demo");
+            Reopen(s);
+            Assert.Equal(scale, Piece("linea").transform.localScale);
             Assert.Empty(Game.Errors());
         }
 
@@ -109,6 +132,7 @@ namespace Tests
             Save("Kitchen");
             Assert.Equal("ALERT", Game.Text("DialogTitle"));
             Game.Run("click DialogCancel", "wait 4");
+            Assert.Equal("Progress dialog hidden", Game.Log.Last(l => l.StartsWith("Progress dialog")));
             Assert.Equal(2, Directory.GetDirectories(Saves(s)).Length);
             Save("Kitchen");
             Game.Run("click DialogOK", "wait 4");
