@@ -37,7 +37,7 @@ namespace Tests
 
         static SelectableObject Piece(string asset)
         {
-            return Object.FindObjectsOfType<SelectableObject>().Single(o => o.assetPath.Contains(asset));
+            return Pieces(asset).Single();
         }
 
         static SelectableObject[] Pieces(string asset)
