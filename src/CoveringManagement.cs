@@ -427,9 +427,11 @@ public IEnumerator CreateCoveringList(string indexMainCategory, string secondCat
                     using (var fs = File.Open(Application.persistentDataPath + "/materials/" + mtName + ".valnomex", FileMode.Open, FileAccess.Read))
                     {
                         bdBytes = new byte[fs.Length];
+                        int offset = 0, count;
 
-                        while (fs.Read(bdBytes, 0, bdBytes.Length) > 0)
+                        while ((count = fs.Read(bdBytes, offset, bdBytes.Length - offset)) > 0)
                         {
+                            offset += count;
                             yield return null;
                         }
                     }
@@ -461,7 +463,7 @@ public IEnumerator CreateCoveringList(string indexMainCategory, string secondCat
                                                       
                                                       Rect rt = new Rect(0, 0,t.width,t.height);
                                                         
-                                                         Sprite thumb = Sprite.Create (t,rt, rt.center);
+                                                         Sprite thumb = Sprite.Create (t,rt, new Vector2(0.5f, 0.5f));
                                                         
                                                        // A duplicate name replaces the earlier sprite, so
                                                        // the last asset in the listing wins.

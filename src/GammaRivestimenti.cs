@@ -31,8 +31,8 @@ public class GammaRivestimenti {
         Texture2D tex = new Texture2D(128, 128);
         tex.LoadImage(File.ReadAllBytes(StaticData.dataPATH + "thumb/" + thumbName + ".png"));
         Rect r = new Rect(0, 0, tex.width, tex.height);
-        // Pivot is the rect centre in pixels, not normalized.
-        thumb = Sprite.Create(tex, r, r.center);
+        // Pivot is the rect centre, normalized.
+        thumb = Sprite.Create(tex, r, new Vector2(0.5f, 0.5f));
     }
 }
 

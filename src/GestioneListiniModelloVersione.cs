@@ -28,6 +28,7 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
     protected List<GameObject> temporaryCategoryObject = null;
     protected List<GameObject> temporaryModelObject = null;
     protected List<GameObject> temporaryVersionObject = null;
+    private Coroutine categoryRoutine, modelsRoutine, versionsRoutine;
     public GameObject ListTemplate;
     public GameObject CategoryTemplate;
     public GameObject ModelTemplate;
@@ -187,7 +188,8 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
     public void GenerateCategoryFromButton(string key) {
         currentListKey = key;
         firstListino = key;
-        StartCoroutine(CreateCategoryFromJSON(currentListKey));
+        if (categoryRoutine != null) StopCoroutine(categoryRoutine);
+        categoryRoutine = StartCoroutine(CreateCategoryFromJSON(currentListKey));
     }
 
     /// <summary>
@@ -230,7 +232,8 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
 
     public void GenerateModelsFromButton(string category_key) {
         currentCategoryKey = category_key;
-        StartCoroutine(CreateModelsFromJSON(currentListKey, category_key));
+        if (modelsRoutine != null) StopCoroutine(modelsRoutine);
+        modelsRoutine = StartCoroutine(CreateModelsFromJSON(currentListKey, category_key));
     }
     /// <summary>
     /// Builds the model thumbnail path relative to persistentDataPath as price list name/model
@@ -258,7 +261,7 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
             // The texture is assigned to the button at once and filled later when
             // LoadThumbToTexture finishes; if the file is missing it keeps its initial contents.
             Texture2D temporary_texture = new Texture2D(256, 256, TextureFormat.ARGB32, false);
-            StartCoroutine(LoadThumbToTexture(temporary_texture, GetPathFromCurrent(key)));
+            StartCoroutine(LoadThumbToTexture(temporary_texture, listini[list]._name + "/" + listini[list].types[category].models[key]._name + "/" + listini[list].types[category].models[key].thumbName));
             buttonElement.content_image.texture = temporary_texture;
 
             buttonObject.SetActive(true);
@@ -324,7 +327,8 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
         currentModelKey = model_key;
         GUIManager.Instance.UpdateSelected(currentListKey, currentCategoryKey, currentModelKey);
         ReadCurrentVersionDATA();
-        StartCoroutine(GenerateSchematicsFromJSON(currentModelKey));
+        if (versionsRoutine != null) StopCoroutine(versionsRoutine);
+        versionsRoutine = StartCoroutine(GenerateSchematicsFromJSON(currentModelKey));
     }
 
     /// <summary>
@@ -342,8 +346,9 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
 
     public System.Collections.IEnumerator GenerateSchematicsFromJSON(string model_key) {
         ClearList(ref temporaryVersionObject);
+        string list = currentListKey, category = currentCategoryKey;
         int order_id = 0;
-        foreach (GammaVersione versionData  in listini[currentListKey].types[currentCategoryKey].models[model_key].versions) {
+        foreach (GammaVersione versionData  in listini[list].types[category].models[model_key].versions) {
             GameObject buttonObject = (GameObject)Instantiate(VersionTemplate, Vector3.zero, Quaternion.identity);
             buttonObject.name = "VERSION_" + versionData._name;
             buttonObject.transform.SetParent(VersionTemplate.transform.parent);
@@ -355,7 +360,7 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
             buttonElement.key = versionData._name;
             
             Texture2D temporary_texture = new Texture2D(256, 256, TextureFormat.ARGB32, false);
-            string path = listini[currentListKey]._name + "/" + listini[currentListKey].types[currentCategoryKey].models[model_key]._name + "/" + versionData.thumbName;
+            string path = listini[list]._name + "/" + listini[list].types[category].models[model_key]._name + "/" + versionData.thumbName;
             StartCoroutine(LoadThumbToTexture(temporary_texture, path));
             buttonElement.content_image.texture = temporary_texture;
 
@@ -522,9 +527,11 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
         if (File.Exists(dataPATH + link)) {
             using (FileStream fs = File.Open(dataPATH + link, FileMode.Open, FileAccess.Read)) {
                 byte[] fileByte = new byte[fs.Length];
-                // Read loops until it returns 0, yielding a frame per pass; each pass reads into
-                // offset 0 again.
-                while (fs.Read(fileByte, 0, fileByte.Length) > 0) {
+                int offset = 0, count;
+                // Read loops until it returns 0, yielding a frame per pass; each pass reads on
+                // after the bytes already read.
+                while ((count = fs.Read(fileByte, offset, fileByte.Length - offset)) > 0) {
+                    offset += count;
                     yield return null;
                 }
                 td.LoadImage(fileByte);
@@ -545,7 +552,9 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
         if (File.Exists(dataPATH + link)) {
             using (FileStream fs = File.Open(dataPATH + link, FileMode.Open, FileAccess.Read)) {
                 byte[] fileByte = new byte[fs.Length];
-                while (fs.Read(fileByte, 0, fileByte.Length) > 0) {
+                int offset = 0, count;
+                while ((count = fs.Read(fileByte, offset, fileByte.Length - offset)) > 0) {
+                    offset += count;
                     yield return null;
                 }
                 textureToLoad.LoadImage(fileByte);

@@ -117,10 +117,11 @@ public class InfoBar : MonoBehaviour
     /// </summary>
     IEnumerator LoadNewThumb (SelectableObject so) {
         string dataPATH = Application.persistentDataPath + "/" + Path.GetDirectoryName(so.assetPath) + "/";
-        Texture2D td = new Texture2D(256,256);
 
         if(File.Exists(dataPATH + so.furniture.myVersione.thumbName)){
+            Texture2D td = new Texture2D(256,256);
             td.LoadImage(File.ReadAllBytes(dataPATH + so.furniture.myVersione.thumbName));
+            Destroy(so.furniture.myVersione.thumb);
             so.furniture.myVersione.thumb = td;
             thumb.texture = td;
         }

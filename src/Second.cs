@@ -379,11 +379,13 @@ public class CameraSetup : MonoBehaviour
         using (FileStream fs = File.Open(Application.persistentDataPath + "/" + resourcesName, FileMode.Open, FileAccess.Read))
         {
             decryptedData = new byte[fs.Length];
+            int offset = 0, count;
 
             // The array is as long as the file, so one Read normally fills it; each further pass
-            // yields a frame.
-            while (fs.Read(decryptedData, 0, decryptedData.Length) > 0)
+            // yields a frame and reads on after the bytes already read.
+            while ((count = fs.Read(decryptedData, offset, decryptedData.Length - offset)) > 0)
             {
+                offset += count;
                 yield return null;
             }
         }

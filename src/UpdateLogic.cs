@@ -99,10 +99,11 @@ public class UpdateLogic : MonoBehaviour
         yield return wwwStoreCheck;
         if (string.IsNullOrEmpty(wwwStoreCheck.error))
         {            
-            float st_VersionInFloat = float.Parse(wwwStoreCheck.text.Replace(".", string.Empty));
-            float lc_VersionInFloat = float.Parse(globalVersionAPP.Replace(".", string.Empty));
-            Debug.Log("StoreVersion is: " + st_VersionInFloat + "\nLocalVersion: " + lc_VersionInFloat);
-            if (!UI_Dialog.isopen && st_VersionInFloat > lc_VersionInFloat)
+            Version st_Version;
+            Version.TryParse(wwwStoreCheck.text, out st_Version);
+            Version lc_Version = new Version(globalVersionAPP);
+            Debug.Log("StoreVersion is: " + st_Version + "\nLocalVersion: " + lc_Version);
+            if (!UI_Dialog.isopen && st_Version > lc_Version)
             {
                 UI_Dialog.Open("Update available".ToUpper(), "There is an important Update: \nclick \"OPEN APP STORE\" to install the latest \nversion available on the App Store", "OPENSTORE", this.gameObject, true, "LATER", "OPEN APP STORE");
             }
@@ -332,6 +333,7 @@ public class UpdateLogic : MonoBehaviour
         remote_asset_JSON = string.Empty;
         if (!string.IsNullOrEmpty(errors))
         {            
+            wwwMainJSON.Dispose();
             if (firstDownloadRequired)
             {
                 _continue = false;
@@ -417,6 +419,7 @@ public class UpdateLogic : MonoBehaviour
         remote_material_JSON = string.Empty;
         if (!string.IsNullOrEmpty(errors))
         {
+            wwwMainJSON.Dispose();
             connection = false;
             if (firstDownloadRequired)
             {

@@ -67,6 +67,40 @@ namespace Tests
         }
 
         [Fact]
+        public void AListBuiltFrameByFrameKeepsToItsOwnKeysAndGivesWayToTheNextOne()
+        {
+            Game.StartLevel1();
+            var catalogue = GestioneListiniModelloVersione.Instance;
+            var shop = new GammaListino { _name = "shop" };
+            foreach (string type in new[] { "sofas", "beds" })
+                shop.types.Add(type, new GammaType { _name = type });
+            foreach (string name in new[] { "a", "b", "c" })
+            {
+                var model = new GammaModello { _name = name };
+                for (int n = 1; n <= 3; n++) model.versions.Add(new GammaVersione { _name = name.ToUpper() + n, thumbName = "none.png" });
+                shop.types["sofas"].models.Add(name, model);
+            }
+            shop.types["beds"].models.Add("d", new GammaModello { _name = "d" });
+            catalogue.listini.Add("shop", shop);
+
+            // Each click comes while the list the one before it started is still being built.
+            Game.Run("click AddItemButton", "wait 0.5", "click CreateListFromJSON_casa", "click CreateListFromJSON_studio", "wait 0.5");
+            Assert.Equal("SOFAS,CHAIRS,BEDS", Column("CategoryScrollContent"));
+            catalogue.GenerateCategoryFromButton("shop");
+            Game.Run("wait 0.5", "click CreateCategoryFromJSON_sofas", "click CreateCategoryFromJSON_beds", "wait 0.5");
+            Assert.Equal("D 256x256", Column("ModelScrollContent"));
+            Game.Run("click CreateCategoryFromJSON_sofas", "click CreateListFromJSON_casa", "wait 0.5");
+            Assert.Equal("A 256x256,B 256x256,C 256x256", Column("ModelScrollContent"));
+
+            catalogue.GenerateCategoryFromButton("shop");
+            Game.Run("wait 0.5", "click CreateCategoryFromJSON_sofas", "wait 0.5", "click PRODUCT_a", "click CreateCategoryFromJSON_beds", "wait 0.5");
+            Assert.Equal("A1 256x256,A2 256x256,A3 256x256", Column("VersionScrollContent"));
+            Game.Run("click CreateCategoryFromJSON_sofas", "wait 0.5", "click PRODUCT_a", "click PRODUCT_b", "wait 0.5");
+            Assert.Equal("B1 256x256,B2 256x256,B3 256x256", Column("VersionScrollContent"));
+            Assert.Empty(Game.Errors());
+        }
+
+        [Fact]
         public void VariantsReadBothPartLayouts()
         {
             var catalogue = new GameObject("Catalogue").AddComponent<GestioneListiniModelloVersione>();

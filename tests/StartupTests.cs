@@ -104,6 +104,19 @@ namespace Tests
         }
 
         [Fact]
+        public void AStoreVersionThatIsNoVersionIsPassedOver()
+        {
+            string root = ContentServer.CopyOfLibrary();
+            File.WriteAllText(Path.Combine(root, "configurator", "storeversion.v"), "<html>down for maintenance</html>");
+            string data = LibraryCopy();
+            using (var server = new ContentServer(root))
+            {
+                Game.Start(Game.Settings(data, server.Url));
+                Assert.True(Game.RunUntilLevel(1, 4));
+            }
+        }
+
+        [Fact]
         public void NoConnectionOnAnEmptyFolderAsksAndTriesAgain()
         {
             Settings s = Game.Settings(server: "http://127.0.0.1:" + ContentServer.FreePort() + "/");

@@ -223,6 +223,7 @@ namespace UnityEngine
         internal bool awoken, started, enabledState;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
+        public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.stopped = true; }
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.AddInvoke(this, methodName, time, repeatRate); }
     }
