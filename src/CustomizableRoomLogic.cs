@@ -248,8 +248,8 @@ public class CustomizableRoomLogic : MonoBehaviour {
 
     public void ShiftCamera(bool reset) {
 
-        // Requires at least one camera in the list; an empty list throws here.
-        if (cameraShift == null || cameraShift.cameras[0] == null) { return; }
+        // Returns quietly while the list is empty or its first camera is missing.
+        if (cameraShift == null || cameraShift.cameras.Count == 0 || cameraShift.cameras[0] == null) { return; }
         float tempShiftValue = cameraShift.yShiftValue;
         float tempSHIFTRAWPlane = -cameraShift.yShiftValue / 2;
         float finaValueCameraPOS = cameraShift.finalValueCameraPOS;

@@ -11,9 +11,10 @@ public class DragLogic : MonoBehaviour
     Vector3 startPosition = Vector3.zero;
     Vector3 deltaPostion = Vector3.zero;
     /// <summary>
-    /// These stay at 1000 until a wall ray hits something.
+    /// These are taken again on each drag frame; until a wall ray hits something they stay at
+    /// 1000, and the lower x limit (from the leftward ray) at -1000.
     /// </summary>
-    float xR_Limit = 1000;
+    float xR_Limit = -1000;
     float xL_Limit = 1000;
     float zR_Limit = 1000;
     float zL_Limit = 1000;
@@ -50,6 +51,9 @@ public class DragLogic : MonoBehaviour
             {
                 var hitForward = new RaycastHit();
                 var debugSpherePostition = debugSphere.transform.position;
+                xR_Limit = -1000;
+                xL_Limit = 1000;
+                zL_Limit = 1000;
                 if (Physics.Raycast(debugSpherePostition, debugSphere.transform.TransformDirection(Vector3.left), out hitForward, 100))
                 {
                     xR_Limit =  hitForward.point.x;
@@ -79,9 +83,9 @@ public class DragLogic : MonoBehaviour
                 // The sphere is inset by half its x scale from the left and right hits, so its
                 // edge stops at the wall.
                 var supportClampX = Mathf.Clamp(tmpDest2.x,xR_Limit + debugSphere.transform.localScale.x/2,xL_Limit - debugSphere.transform.localScale.x/2 );
-                // The lower bound is the value itself, so only the forward limit plus half the z
+                // The lower bound is the value itself, so only the forward limit less half the z
                 // scale applies.
-                var supportClampZ = Mathf.Clamp(tmpDest2.z, tmpDest2.z,zL_Limit + debugSphere.transform.localScale.z/2);
+                var supportClampZ = Mathf.Clamp(tmpDest2.z, tmpDest2.z,zL_Limit - debugSphere.transform.localScale.z/2);
 
 
                 // y is always forced to 0.

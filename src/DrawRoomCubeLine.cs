@@ -52,6 +52,7 @@ public class DrawRoomCubeLine : MonoBehaviour
 
     public void Recalculate()
     {
+        StopRenderingCUBE();
         created = false;
         StartCoroutine(BuildLine());
     }
@@ -164,6 +165,7 @@ public class DrawRoomCubeLine : MonoBehaviour
             //Destroy
             for (int i = 0; i < sspline.Length; i++)
             {
+                if (sspline[i] != null) Destroy(sspline[i].material);
                 VectorLine.Destroy(ref sspline[i]);
             }
         }
@@ -220,10 +222,10 @@ public class DrawRoomCubeLine : MonoBehaviour
                     _param = segmentoInferiore;
                     break;
                 case RoomCube.Pareti.LatoDestro:
-                    _param = segmentoSinistro;
+                    _param = segmentoDestro;
                     break;
                 case RoomCube.Pareti.LatoSinistro:
-                    _param = segmentoDestro;
+                    _param = segmentoSinistro;
                     break;
             }
             foreach (var item in _param)

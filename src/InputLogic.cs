@@ -89,7 +89,7 @@ public class InputLogic : MonoBehaviour
             // z with y at zero, so the drag stays on the ground plane.
             Vector3 position = gesture.GetTouchToWordlPoint(5.0f);
        
-            if (Input.touchCount == 1 || Input.GetMouseButtonDown(0)) {
+            if (Input.touchCount == 1 || Input.GetMouseButton(0)) {
                 
                 position = new Vector3(position.x, 0, position.y);
 
@@ -124,7 +124,7 @@ public class InputLogic : MonoBehaviour
         
         if (ObjectModify.Instance != null && ObjectModify.Instance.selected != null && gesture.pickObject == ObjectModify.Instance.lastSelected.rotableTransform.gameObject){
 
-            if (Input.touchCount == 1 || Input.GetMouseButtonDown(0)) {
+            if (Input.touchCount == 1 || Input.GetMouseButton(0)) {
 
                 Vector3 position = gesture.GetTouchToWordlPoint(5.0f);
                 position = new Vector3(position.x, 0, position.y);

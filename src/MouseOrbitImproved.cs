@@ -50,8 +50,6 @@ public class MouseOrbitImproved : MonoBehaviour
     {
         // Subscribed on every enable and removed on disable or destroy so handlers never stack up.
         EasyTouch.On_Drag += On_Drag;
-        // On_DragEnd is never unsubscribed in UnsubscribeEvent, so each enable adds another
-        // handler to it.
         EasyTouch.On_DragEnd += On_DragEnd;
         EasyTouch.On_PinchIn += On_PinchIn;
         EasyTouch.On_PinchOut += On_PinchOut;
@@ -188,6 +186,7 @@ public class MouseOrbitImproved : MonoBehaviour
     public void UnsubscribeEvent()
     {
         EasyTouch.On_Drag -= On_Drag;
+        EasyTouch.On_DragEnd -= On_DragEnd;
         EasyTouch.On_PinchIn -= On_PinchIn;
         EasyTouch.On_PinchOut -= On_PinchOut;
         EasyTouch.On_PinchEnd -= On_PinchEnd;
@@ -265,9 +264,8 @@ public class MouseOrbitImproved : MonoBehaviour
 
     void On_DoubleTap(Gesture gesture)
     {
-        // Toggles between close-up at 1.5 and full distanceMax. pickObject must not be null here
-        // or this throws.
-        if (gesture.pickObject.name != "#ROOM")
+        // Toggles between close-up at 1.5 and full distanceMax, also on empty space (no pickObject).
+        if (gesture.pickObject == null || gesture.pickObject.name != "#ROOM")
         {
             if (distance > 1.5)
             {

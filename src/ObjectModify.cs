@@ -253,7 +253,7 @@ public class ObjectModify : MonoBehaviour
                 selected.color = outlineColor;
                 selected.SetColor("_SpecColor", Color.black);
                 selected.SetFloat("_Glossiness", 0);
-                selected.name = "_Emission" + meshRendererObj[i].material.name;
+                selected.name = "_Emission" + meshRendererObj[i].sharedMaterial.name;
                 meshRendererObj[i].material = selected;
             }
         }
@@ -332,6 +332,7 @@ public class ObjectModify : MonoBehaviour
             return;
         MeshRenderer[] meshRendererObjSelected = selected.GetComponentsInChildren<MeshRenderer>();//Get all meshrenderer in child
         for(int i = 0; i < selectedObjectTemp.Count; i++) {
+            Destroy(selectedObjectTemp[i].mesh.sharedMaterial);//Selection material
             selectedObjectTemp[i].mesh.materials = selectedObjectTemp[i].oldMaterials;//Restore old material
         }
         selectedObjectTemp.Clear();//Clear stored materials

@@ -9,8 +9,12 @@ public class SpectrumController : HighlighterController
 
 	private void Update()
 	{
-		// Sets the constant color again every frame.
+		// Steps the color along the cycle, red, green and blue a third of it apart, speed steps a
+		// second.
+		int x = (int)this.counter;
+		this.color = new Color(this.GetColorValue(1020, x), this.GetColorValue(0, x), this.GetColorValue(510, x), 1f);
 		this.h.ConstantOnImmediate(this.color);
+		this.counter = (this.counter + this.speed * Time.deltaTime) % this.period;
 	}
 
 	/// <summary>

@@ -152,13 +152,14 @@ namespace Tests
             Assert.Equal(new Color(1, 0, 0, 1), H("CSHighlight").flashingEndColor);
             Assert.Equal(Color.cyan, H("ConstantHighlight").color);
             Assert.Equal(Highlighter.Mode.None, H("FlashingHighlight").mode);
-            Assert.Equal(Color.yellow, H("SpectrumHighlight").color);
+            Assert.Equal("RGBA(1.000, 0.769, 0.000, 1.000)", H("SpectrumHighlight").color.ToString());
             Assert.True(H("Occluder").occluder && H("Occluder").seeThrough);
             Game.Find<HighlighterOccluder>("Occluder").seeThrough = false;
             Game.Run("wait 2");
             Assert.Equal(Highlighter.Mode.Flashing, H("FlashingHighlight").mode);
             Assert.Equal(2f, H("FlashingHighlight").flashingFrequency);
             Assert.False(H("Occluder").seeThrough);
+            Assert.Equal("RGBA(0.000, 1.000, 0.337, 1.000)", H("SpectrumHighlight").color.ToString());
         }
 
         [Fact]
@@ -213,6 +214,19 @@ namespace Tests
             string shown = Game.Run("bench thumbs");
             Assert.Contains("bench: covering 48x32, version bench_version, model bench_model", shown);
             Assert.Contains("missing: covering FileNotFoundException, version none, model none", shown);
+        }
+
+        [Fact]
+        public void DragSphereStopsBeforeTheFrontWallAndFollowsWithNoLeftWall()
+        {
+            Game.StartLevel1();
+            Game.Run("bench drag", "wait 0.1");
+            Object.DestroyImmediate(Go("DragWallLeft"));
+            Game.Run("drag 512 300 400 300");
+            Vector3 p = Go("DragSphere").transform.position;
+            Assert.True(p.x > 0.1f && p.x < 1.45f, "the sphere follows the cursor: " + p);
+            Game.Run("drag 512 300 512 80");
+            Assert.Equal(-1.55f, Go("DragSphere").transform.position.z, 2);
         }
     }
 }

@@ -133,5 +133,26 @@ namespace Tests
             Game.Run("frames 1");
             Assert.Empty(Grid());
         }
+
+        [Fact]
+        public void SideEdgesLightTheirOwnLineAndARebuildLeavesOneSet()
+        {
+            Game.StartLevel1(1920, 1080);
+            EtceteraAndroid.cameraImagePath = Jpeg(400, 300);
+            Game.Run("click CameraButton", "frames 2");
+            VectorLine[] lines = DrawRoomCubeLine.Instance.sspline;
+            // Slot 2 is segment C (segmentoSinistro), slot 3 segment D (segmentoDestro).
+            RoomCube.Instance.actualWall = RoomCube.Pareti.LatoDestro;
+            Game.Run("frames 1");
+            Assert.Equal(new[] { lines[3] }, Lines().Where(l => l.color == Color.yellow));
+            RoomCube.Instance.actualWall = RoomCube.Pareti.LatoSinistro;
+            Game.Run("frames 1");
+            Assert.Equal(new[] { lines[2] }, Lines().Where(l => l.color == Color.yellow));
+
+            DrawRoomCubeLine.Instance.Recalculate();
+            Game.Run("frames 2");
+            Assert.Equal(13, VectorLine.liveLines.Count);
+            Assert.Equal(12, Lines().Count);
+        }
     }
 }

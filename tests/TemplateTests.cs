@@ -152,5 +152,16 @@ namespace Tests
             Assert.True(Game.Active("HomeButton") && Game.Active("PictureButton"));
             Assert.False(Game.Active("SaveSceneButton"));
         }
+
+        [Fact]
+        public void DoubleTapOnEmptySpaceTogglesTheOrbitZoom()
+        {
+            Game.StartLevel1();
+            Game.Run("click TemplatesButton", "click TemplateRow(Clone)[2]", "wait 1");
+            Game.Place("casa", "sofas", "linea", "L01");
+            Game.Run("doubletap 512 760", "wait 1");
+            Assert.Equal(1.5f, MouseOrbitImproved.instance.distance, 2);
+            Assert.Empty(Game.Errors());
+        }
     }
 }
