@@ -152,7 +152,7 @@ public class DeviceHandler : MonoBehaviour
 
         string json2save = JsonMapper.ToJson(room2Save);
         Debug.Log(json2save);
-        File.WriteAllText(Application.dataPath + "JSON_ROOM.txt", json2save);
+        File.WriteAllText(Application.dataPath + "/JSON_ROOM.txt", json2save);
 
         return room2Save;
     }

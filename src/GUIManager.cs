@@ -205,9 +205,8 @@ public class GUIManager : MonoBehaviour
         }
         if (mod)
         { 
-            // The mod flag moves catScrollRect, not modelScrollRect, to the top.
-            catScrollRect.normalizedPosition = Vector2.one;
-            catScrollRect.verticalNormalizedPosition = 1;
+            modelScrollRect.normalizedPosition = Vector2.one;
+            modelScrollRect.verticalNormalizedPosition = 1;
         }
         if (ver)
         {
@@ -288,7 +287,7 @@ public class GUIManager : MonoBehaviour
     {
         string mvalue = string.Empty;
         string svalue = string.Empty;
-        // Metre range is 0 to 10 m and 0 to 99 cm; feet range is 0 to 32 ft and 0 to 11 in.
+        // Metre range is 1 to 10 m and 0 to 99 cm; feet range is 1 to 32 ft and 0 to 11 in.
         if (actualType == ValueType.Metre)
         {
             totalmainValue = mtMAxM;
@@ -315,9 +314,9 @@ public class GUIManager : MonoBehaviour
 
         //second
         CreatePadding(scrollSecond, 0, 2, false, string.Empty, nullScrollable);
-        CreatePadding(scrollSecond, 1, totalSecondValue + 1, true, svalue, scrollHValue);
+        CreatePadding(scrollSecond, 0, totalSecondValue + 1, true, svalue, scrollHValue);
         CreatePadding(scrollSecond, 0, 2, false, string.Empty, nullScrollable);
-        secondScroll.numberOfSteps = totalSecondValue + 4;
+        secondScroll.numberOfSteps = totalSecondValue + 5;
 
     }
     public void SetNewHeight(bool b)
@@ -571,9 +570,8 @@ public class GUIManager : MonoBehaviour
     string v2 = " cm";
     public void ChangeUnityToM(bool _value)
     {
-        // Suffixes flip on every call regardless of _value, so they follow the call count rather
-        // than the requested unit.
-        if (v1 != " m")
+        // Suffixes follow the requested unit.
+        if (_value)
         {
             v1 = " m";
             v2 = " cm";
@@ -586,8 +584,7 @@ public class GUIManager : MonoBehaviour
 
         if (_value)
         {
-            // Switching to metres when already in metres leaves everything unchanged apart from
-            // the suffix flip above.
+            // Switching to metres when already in metres leaves everything unchanged.
             if (actualType == ValueType.Metre)
                 return;
         }
@@ -615,16 +612,18 @@ public class GUIManager : MonoBehaviour
             curreMTEXT.text = " ft";
             currentCMTEXT.text = " in";
 
-            // E.g. 2 m 50 cm gives 250 cm, 98 in after truncation, then 98 × 0.08333 floored is 8
-            // ft and 98 % 12 is 2 in.
+            // E.g. 2 m 50 cm gives 250 cm, 98 in after truncation, then 98 / 12 is 8 ft and 98 % 12
+            // is 2 in.
             cm = cm + (m * 100);
             int allInch = (int)(0.39370078f * cm);
 
-            int newFT = Mathf.FloorToInt(allInch * 0.08333f);
+            int newFT = allInch / 12;
             int newIN = allInch % 12;
 
             curreMTINPUT.text = newFT.ToString();
             currentCMINPUT.text = newIN.ToString();
+            hMain = newFT;
+            hSecond = newIN;
 
             actualType = ValueType.Feet;
             CreateScrollVaLue();
@@ -646,6 +645,8 @@ public class GUIManager : MonoBehaviour
 
             curreMTINPUT.text = newM.ToString();
             currentCMINPUT.text = newCM2.ToString();
+            hMain = newM;
+            hSecond = newCM2;
 
             actualType = ValueType.Metre;
             CreateScrollVaLue();

@@ -60,7 +60,8 @@ public class UI_Animation : MonoBehaviour
 
     void OnEnable()
     {
-        if (startAnimation == AnimationType.FADEIN)
+        // The first showing is faded by Start.
+        if (startAnimation == AnimationType.FADEIN && !firstTime)
         {
             StartFadeIN();
         }
@@ -137,8 +138,6 @@ public class UI_Animation : MonoBehaviour
                                           ));
         }
 
-        // Start also calls this, and OnEnable runs before Start, so a first enable can run it
-        // twice and the second counts as a later showing.
         firstTime = false;
     }
 

@@ -47,19 +47,18 @@ public class UI_ProgressDialog : MonoBehaviour
 		UI_ProgressDialog.answer = dialog_answer;
 		UI_ProgressDialog.dialog_object.SetActive(true);
 		UI_ProgressDialog.isopen = true;
+		UI_ProgressDialog.isdone = false;
 	}
 
 	/// <summary>
-	/// With no receiver this returns before isdone is set or the dialog is closed, so the dialog
-	/// stays open at full progress.
+	/// With no receiver no message is sent; the dialog still closes.
 	/// </summary>
 	public static void Done()
 	{
-		if (UI_ProgressDialog.receiver == null)
+		if (UI_ProgressDialog.receiver != null)
 		{
-			return;
+			UI_ProgressDialog.receiver.SendMessage("OnProgressDialogDone", UI_ProgressDialog.answer, SendMessageOptions.DontRequireReceiver);
 		}
-		UI_ProgressDialog.receiver.SendMessage("OnProgressDialogDone", UI_ProgressDialog.answer, SendMessageOptions.DontRequireReceiver);
 		UI_ProgressDialog.isdone = true;
 		UI_ProgressDialog.Dialog.Close();
 	}
@@ -71,7 +70,7 @@ public class UI_ProgressDialog : MonoBehaviour
 
 	/// <summary>
 	/// Progress is expected from 0 to 1, the range of Scrollbar.size. Reaching 1 triggers Done.
-	/// Open does not clear isdone, so once Done has run, later calls are ignored.
+	/// Once Done has run, later calls are ignored until the next Open.
 	/// </summary>
 	public static void SetStep(float step)
 	{

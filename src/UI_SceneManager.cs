@@ -254,9 +254,9 @@ public class UI_SceneManager : MonoBehaviour {
 		yield return null;
 
 		// Height splits at '.' into whole and fractional text, e.g. 3 × 0.9 = 2.7 gives "2" and
-		// "70"; the split depends on the current culture's decimal mark.
+		// "70"; written with the invariant culture so the mark is '.' on every device.
 		float heightConversion = 3 * roomInformation.roomHeight;
-		string[] height_gui = heightConversion.ToString("0.00").Split('.');
+		string[] height_gui = heightConversion.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture).Split('.');
 		if (height_gui.Length >= 2) {
 			GUIManager.Instance.RoomHMain (height_gui [0]);
 			GUIManager.Instance.RoomHSecond (height_gui [1]);
@@ -294,9 +294,9 @@ public class UI_SceneManager : MonoBehaviour {
 			//ADD LIST
 			temporaryList.Add (newTemplate.gameObject);
 
-			// Throws if a folder lacks image.jpg, such as a save whose thumbnail was never
-			// written.
-			byte[] FileData = File.ReadAllBytes(file +"/image.jpg");
+			// A folder without image.jpg, such as a save whose thumbnail was never written, reads as
+			// no bytes and its row keeps the template's image.
+			byte[] FileData = File.Exists(file +"/image.jpg") ? File.ReadAllBytes(file +"/image.jpg") : new byte[0];
 			Texture2D Tex2D = new Texture2D(2,2);
 				if (Tex2D.LoadImage(FileData))                 
 				{

@@ -190,7 +190,7 @@ namespace Tests
         {
             Game.StartLevel1();
             Game.Run("bench debugvalue");
-            string json = File.ReadAllText(Application.dataPath + "JSON_ROOM.txt");
+            string json = File.ReadAllText(Path.Combine(Application.dataPath, "JSON_ROOM.txt"));
             Assert.Contains("\"altezzaSoffitto\":\"3\"", json);
             Assert.Contains("\"cameraRotation\":\"(8.0, 180.0, 0.0)\"", json);
         }
@@ -213,6 +213,30 @@ namespace Tests
             string shown = Game.Run("bench thumbs");
             Assert.Contains("bench: covering 48x32, version bench_version, model bench_model", shown);
             Assert.Contains("missing: covering FileNotFoundException, version none, model none", shown);
+        }
+
+        [Fact]
+        public void FirstTimeFadeRunsOnceFromZeroAndLaterShowingsFlash()
+        {
+            Game.StartLevel1();
+            var go = new GameObject("FirstFade");
+            go.SetActive(false);
+            var fade = go.AddComponent<UI_Animation>();
+            fade.startAnimation = UI_Animation.AnimationType.FADEIN;
+            fade.useFirstTimeAnimation = true;
+            Image image = go.AddComponent<Image>();
+            fade.images = new[] { image };
+            fade.texts = new Text[0];
+            fade.outlines = new Outline[0];
+            go.SetActive(true);
+            Game.Run("wait 0.2");
+            Assert.True(image.color.a < 0.5f);
+            Assert.Equal(1f, image.color.r);
+            Game.Run("wait 2");
+            go.SetActive(false);
+            go.SetActive(true);
+            Game.Run("frames 1");
+            Assert.True(image.color.r < 1f);
         }
     }
 }

@@ -133,5 +133,18 @@ namespace Tests
             Game.Run("frames 1");
             Assert.Empty(Grid());
         }
+
+        [Fact]
+        public void WholeFeetConvertAndOneFieldEditKeepsTheOtherInTheNewUnit()
+        {
+            PhotoRoom("2", "44");
+            Game.Run("click UnitToggle");
+            Assert.Equal(new[] { "8", "0" }, new[] { "MetresField", "CentimetresField" }.Select(n => Game.Find<InputField>(n).text));
+            Game.Run("type CentimetresField 1");
+            Assert.Equal("8'1''", Game.Text("HeightLabel"));
+            Assert.Equal(2.464f, GUIManager.Instance.heightInM, 3);
+            Game.Run("click UnitToggle", "type CentimetresField 50");
+            Assert.Equal("2.5 m", Game.Text("HeightLabel"));
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using RoomHost;
@@ -186,6 +187,22 @@ namespace Tests
             var tex = new Texture2D(2, 2);
             Assert.True(tex.LoadImage(File.ReadAllBytes(shot)));
             Assert.Equal((800, 600), (tex.width, tex.height));
+        }
+
+        [Fact]
+        public void RoomReopensWithItsHeightWhereTheDecimalMarkIsAComma()
+        {
+            Settings s = PhotoRoom();
+            Game.Run(AddL01);
+            Save("Kitchen");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("it-IT");
+            try { Reopen(s); }
+            finally { CultureInfo.CurrentCulture = culture; }
+            Assert.Equal((2f, 70f), (GUIManager.Instance.hMain, GUIManager.Instance.hSecond));
+            Assert.Equal(2.7f, GUIManager.Instance.heightInM, 3);
+            Assert.Equal(0.9f, CameraSetup.Instance.heightBasedOnScreen, 3);
+            Assert.Single(Object.FindObjectsOfType<SelectableObject>());
         }
     }
 }

@@ -125,5 +125,20 @@ namespace Tests
             Assert.True(Game.RunUntilLevel(1, 6));
             Assert.True(File.Exists(Path.Combine(s.DataPath, "fullList.JSON")));
         }
+
+        [Fact]
+        public void ProgressDialogClosesWithoutAReceiverAndFollowsALaterOpening()
+        {
+            Game.Start(Game.Settings(server: "http://127.0.0.1:" + ContentServer.FreePort() + "/"));
+            Game.Run("wait 0.1");
+            UI_ProgressDialog.Open("FIRST", "one", "first", null);
+            UI_ProgressDialog.SetStep(1);
+            Assert.False(Game.Active("ProgressWindow"));
+            UI_ProgressDialog.Open("SECOND", "two", "second", null);
+            UI_ProgressDialog.SetStep(0.5f);
+            Assert.Equal(0.5f, Game.Find<UnityEngine.UI.Scrollbar>("ProgressBar").size);
+            UI_ProgressDialog.SetStep(1);
+            Assert.False(Game.Active("ProgressWindow"));
+        }
     }
 }
