@@ -235,14 +235,6 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
         if (modelsRoutine != null) StopCoroutine(modelsRoutine);
         modelsRoutine = StartCoroutine(CreateModelsFromJSON(currentListKey, category_key));
     }
-    /// <summary>
-    /// Builds the model thumbnail path relative to persistentDataPath as price list name/model
-    /// name/thumb, using the current price list and category, not the ones passed to
-    /// CreateModelsFromJSON.
-    /// </summary>
-    public string GetPathFromCurrent(string key) {
-        return listini[currentListKey]._name + "/" + listini[currentListKey].types[currentCategoryKey].models[key]._name + "/" + listini[currentListKey].types[currentCategoryKey].models[key].thumbName;
-    }
     public System.Collections.IEnumerator CreateModelsFromJSON(string list, string category) {
         ClearList(ref temporaryModelObject);
         List<string> keyColl = listini[list].types[category].models.Keys.ToList();

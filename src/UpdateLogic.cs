@@ -323,7 +323,6 @@ public class UpdateLogic : MonoBehaviour
         if (!networkConnection)
         {
              errors = "0 ERROR TIMEOUT";
-             wwwMainJSON.Dispose();
         }
         else
         {
@@ -409,7 +408,6 @@ public class UpdateLogic : MonoBehaviour
         if (!networkConnection)
         {
             errors = "0 ERROR TIMEOUT";
-             wwwMainJSON.Dispose();
         }
         else
         {
