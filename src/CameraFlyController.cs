@@ -5,7 +5,7 @@ public class CameraFlyController : MonoBehaviour
 	private Transform tr;
 	private Vector3 mpStart;
 	private Vector3 originalRotation;
-	private float t;
+	private float lastFrameTime;
 	private float speed = 4f;
 
 	private void Awake()
@@ -13,44 +13,44 @@ public class CameraFlyController : MonoBehaviour
 		this.tr = base.GetComponent<Transform>();
 		// The camera moves by real elapsed time, not deltaTime, so it keeps flying while
 		// Time.timeScale is 0.
-		this.t = Time.realtimeSinceStartup;
+		this.lastFrameTime = Time.realtimeSinceStartup;
 	}
 
 	private void Update()
 	{
-		float num = 0f;
+		float forward = 0f;
 		// Pressing opposite keys together cancels them out, giving 0 on that axis.
 		if (Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.UpArrow))
 		{
-			num += 1f;
+			forward += 1f;
 		}
 		if (Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.DownArrow))
 		{
-			num -= 1f;
+			forward -= 1f;
 		}
-		float num2 = 0f;
+		float right = 0f;
 		if (Input.GetKey(KeyCode.D) || Input.GetKey(KeyCode.RightArrow))
 		{
-			num2 += 1f;
+			right += 1f;
 		}
 		if (Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.LeftArrow))
 		{
-			num2 -= 1f;
+			right -= 1f;
 		}
-		float num3 = 0f;
+		float up = 0f;
 		if (Input.GetKey(KeyCode.E) || Input.GetKey(KeyCode.Space))
 		{
-			num3 += 1f;
+			up += 1f;
 		}
 		if (Input.GetKey(KeyCode.Q) || Input.GetKey(KeyCode.C))
 		{
-			num3 -= 1f;
+			up -= 1f;
 		}
-		float num4 = Time.realtimeSinceStartup - this.t;
-		this.t = Time.realtimeSinceStartup;
+		float elapsed = Time.realtimeSinceStartup - this.lastFrameTime;
+		this.lastFrameTime = Time.realtimeSinceStartup;
 		// Movement is along the camera's own axes at 4 units per second, or 8 while LeftShift is
 		// held.
-		this.tr.position += this.tr.TransformDirection(new Vector3(num2, num3, num) * this.speed * ((!Input.GetKey(KeyCode.LeftShift)) ? 1f : 2f) * num4);
+		this.tr.position += this.tr.TransformDirection(new Vector3(right, up, forward) * this.speed * ((!Input.GetKey(KeyCode.LeftShift)) ? 1f : 2f) * elapsed);
 		Vector3 mousePosition = Input.mousePosition;
 		if (Input.GetMouseButtonDown(1))
 		{
@@ -63,8 +63,8 @@ public class CameraFlyController : MonoBehaviour
 		{
 			// Dragging the full screen width turns the camera 360°. Half the width to the right
 			// gives +180° of yaw, and dragging upward pitches the camera up.
-			Vector2 vector = new Vector2((mousePosition.x - this.mpStart.x) / (float)Screen.width, (this.mpStart.y - mousePosition.y) / (float)Screen.height);
-			this.tr.localEulerAngles = this.originalRotation + new Vector3(vector.y * 360f, vector.x * 360f, 0f);
+			Vector2 dragFraction = new Vector2((mousePosition.x - this.mpStart.x) / Screen.width, (this.mpStart.y - mousePosition.y) / Screen.height);
+			this.tr.localEulerAngles = this.originalRotation + new Vector3(dragFraction.y * 360f, dragFraction.x * 360f, 0f);
 		}
 	}
 }
