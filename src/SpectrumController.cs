@@ -23,7 +23,7 @@ public class SpectrumController : HighlighterController
 	/// </summary>
 	private float GetColorValue(int offset, int x)
 	{
-		int num = 0;
+		int level = 0;
 		x = (x - offset) % this.period;
 		if (x < 0)
 		{
@@ -31,16 +31,16 @@ public class SpectrumController : HighlighterController
 		}
 		if (x < 255)
 		{
-			num = x;
+			level = x;
 		}
 		if (x >= 255 && x < 765)
 		{
-			num = 255;
+			level = 255;
 		}
 		if (x >= 765 && x < 1020)
 		{
-			num = 1020 - x;
+			level = 1020 - x;
 		}
-		return (float)num / 255f;
+		return level / 255f;
 	}
 }

@@ -15,10 +15,10 @@ public class UI_Splash : MonoBehaviour
 	{
 		// The aspect is compared as text rounded to two decimals. At 1024x768 both sides give
 		// "1.33" and splashes is kept; at 1920x1080 it gives "1.78" and splashesMobile is used.
-		float num = (float)Screen.width / (float)Screen.height;
-		float num2 = 1.33333337f;
-		Debug.Log(num.ToString("#.##") + "  " + num2.ToString("#.##"));
-		if (num.ToString("#.##") != num2.ToString("#.##"))
+		float screenAspect = (float)Screen.width / Screen.height;
+		float aspect43 = 1.33333337f;
+		Debug.Log(screenAspect.ToString("#.##") + "  " + aspect43.ToString("#.##"));
+		if (screenAspect.ToString("#.##") != aspect43.ToString("#.##"))
 		{
 			this.splashes = this.splashesMobile;
 		}

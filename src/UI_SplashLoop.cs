@@ -20,10 +20,10 @@ public class UI_SplashLoop : MonoBehaviour
 
 	private void Start()
 	{
-		float num = (float)Screen.width / (float)Screen.height;
-		float num2 = 1.33333337f;
-		Debug.Log(num.ToString("#.##") + "  " + num2.ToString("#.##"));
-		if (num.ToString("#.##") != num2.ToString("#.##"))
+		float screenAspect = (float)Screen.width / Screen.height;
+		float aspect43 = 1.33333337f;
+		Debug.Log(screenAspect.ToString("#.##") + "  " + aspect43.ToString("#.##"));
+		if (screenAspect.ToString("#.##") != aspect43.ToString("#.##"))
 		{
 			this.splashes = this.splashesMobile;
 		}
@@ -54,10 +54,10 @@ public class UI_SplashLoop : MonoBehaviour
 	/// </summary>
 	public void ChangeInLoop()
 	{
-		float num = (float)Screen.width / (float)Screen.height;
-		float num2 = 1.33333337f;
-		Debug.Log(num.ToString("#.##") + "  " + num2.ToString("#.##"));
-		if (num.ToString("#.##") != num2.ToString("#.##"))
+		float screenAspect = (float)Screen.width / Screen.height;
+		float aspect43 = 1.33333337f;
+		Debug.Log(screenAspect.ToString("#.##") + "  " + aspect43.ToString("#.##"));
+		if (screenAspect.ToString("#.##") != aspect43.ToString("#.##"))
 		{
 			this.splashes = this.splashesMobile;
 		}
