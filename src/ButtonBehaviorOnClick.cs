@@ -116,10 +116,9 @@ public class ButtonBehaviorOnClick : MonoBehaviour {
 	}
 
 	public void Selected(bool status){
-		ColorBlock cb;
 		// A fresh ColorBlock is filled from the current colors so only normalColor differs between
 		// states.
-		cb = new ColorBlock ();
+		ColorBlock cb = new ColorBlock ();
 		cb.colorMultiplier = myButton.colors.colorMultiplier;
 		cb.disabledColor = myButton.colors.disabledColor;
 		cb.fadeDuration = myButton.colors.fadeDuration;

@@ -203,9 +203,9 @@ public class UI_SceneManager : MonoBehaviour {
 				// A chosen covering is "category name"; an accessory part keeps its one-word material
 				// group here, and its defaults stay.
 				if (covering.material_name != "none" && covering.material_name.Contains (" ")) {
-					string[] shift = covering.material_name.Split (' ');
-					actual.default_mat_category = shift [0];
-					actual.default_mat_name = shift [1];
+					string[] categoryAndName = covering.material_name.Split (' ');
+					actual.default_mat_category = categoryAndName [0];
+					actual.default_mat_name = categoryAndName [1];
 				}
 				actual.material_name = covering.material_name;
 				actual.usableMaterials = new Dictionary<string, List<string>> ();
@@ -238,8 +238,7 @@ public class UI_SceneManager : MonoBehaviour {
 	}
 
 	public IEnumerator CreateAssetByJSON(string inputJSON){
-		SceneFile scene = new SceneFile ();
-		scene=JsonMapper.ToObject<SceneFile> (inputJSON);
+		SceneFile scene=JsonMapper.ToObject<SceneFile> (inputJSON);
 		roomInformation = scene.roomInformation;
 		// Size is a placeholder; LoadImage resizes the texture to the decoded image.
 		Texture2D newBackground = new Texture2D (2, 2);
@@ -320,11 +319,11 @@ public class UI_SceneManager : MonoBehaviour {
 
 		}
 	}
-	public void OpenScene(string test_scene){
+	public void OpenScene(string sceneFolder){
 
 		DeviceHandler.Instance.ShowLoading (true);
-		Debug.Log ("OPEN :" +test_scene);
-		sceneJSON = File.ReadAllText (scenePath + test_scene + "/descriptor.txt");
+		Debug.Log ("OPEN :" +sceneFolder);
+		sceneJSON = File.ReadAllText (scenePath + sceneFolder + "/descriptor.txt");
 		StartCoroutine(CreateAssetByJSON (sceneJSON));
 
 	}
@@ -343,8 +342,7 @@ public class UI_SceneManager : MonoBehaviour {
 		tex.Apply ();
 		canvas.SetActive (true);
 	
-		byte[] bytes;
-		bytes = tex.EncodeToJPG ();
+		byte[] bytes = tex.EncodeToJPG ();
 
 		Destroy (tex);
 

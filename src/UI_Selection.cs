@@ -28,25 +28,23 @@ public class UI_Selection : MonoBehaviour
 		// colorText carries over from one button to the next. After the selected button it holds
 		// darkColor, so a following DeleteButton, whose colors are never touched, takes that text
 		// color too.
-		foreach (Button button2 in this.getButtons)
+		foreach (Button child in this.getButtons)
 		{
-			if (button2 == button)
+			if (child == button)
 			{
-				ColorBlock colors = default(ColorBlock);
-				colors = button2.colors;
+				ColorBlock colors = child.colors;
 				colors.normalColor = GUIManager.selectedCOLOR;
 				colors.highlightedColor = colors.normalColor;
-				button2.colors = colors;
+				child.colors = colors;
 				colorText = this.darkColor;
 			}
-			else if (button2.gameObject.name != "DeleteButton")
+			else if (child.gameObject.name != "DeleteButton")
 			{
-				Debug.Log("TO WHITE! " + button2.gameObject.name);
-				ColorBlock colors2 = default(ColorBlock);
-				colors2 = button2.colors;
-				colors2.normalColor = Color.white;
-				colors2.highlightedColor = colors2.normalColor;
-				button2.colors = colors2;
+				Debug.Log("TO WHITE! " + child.gameObject.name);
+				ColorBlock colors = child.colors;
+				colors.normalColor = Color.white;
+				colors.highlightedColor = colors.normalColor;
+				child.colors = colors;
 				// With a null button (the reset case), every label keeps the color passed in,
 				// which the reset methods set to darkColor.
 				if (button != null)
@@ -54,7 +52,7 @@ public class UI_Selection : MonoBehaviour
 					colorText = this.defaultColor;
 				}
 			}
-			foreach (Text text in this.getTexts(button2))
+			foreach (Text text in this.getTexts(child))
 			{
 				text.color = colorText;
 			}
