@@ -12,7 +12,7 @@ public class DestroyOnNotPlatform : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		double w = ((float)Screen.width) / ((float)Screen.height);
+		double w = ((float)Screen.width) / Screen.height;
 		double f43 = 1.3333333730697632f;
 		// Rounded to two decimals so 1024x768 and similar sizes count as exactly 4:3.
 		w = System.Math.Round(w, 2);

@@ -12,7 +12,7 @@ public class FPSCounter : MonoBehaviour
 		// The current frame's time counts toward the window it closes, but the frame itself is
 		// counted in the next window. The label stays empty for the first second.
 		this.time += Time.deltaTime;
-		if (this.time >= 1f)
+		if (this.time >= updateTime)
 		{
 			this.fps = "FPS: " + (this.frames / this.time).ToString("f2");
 			this.time = 0f;
@@ -25,6 +25,6 @@ public class FPSCounter : MonoBehaviour
 	{
 		// GUI coordinates start at the top left, so this draws 100 px in from the right edge and
 		// 45 px up from the bottom.
-		GUI.Label(new Rect((float)(Screen.width - 100), (float)(Screen.height - 45), 100f, 20f), this.fps);
+		GUI.Label(new Rect(Screen.width - 100, Screen.height - 45, 100f, 20f), this.fps);
 	}
 }

@@ -23,6 +23,5 @@ public class FlashingController : HighlighterController
 	{
 		yield return new WaitForSeconds(this.flashingDelay);
 		this.h.FlashingOn(this.flashingStartColor, this.flashingEndColor, this.flashingFrequency);
-		yield break;
 	}
 }
