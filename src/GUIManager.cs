@@ -426,21 +426,21 @@ public class GUIManager : MonoBehaviour
         paintTextureGrid[1].Selected(true);
     }
 
-    void CreatePadding(Transform par, int start, int max, bool useName, string suff, GameObject scr)
+    void CreatePadding(Transform par, int start, int max, bool useName, string suff, GameObject template)
     {
         // Each row is a copy of the template, named by its index or "null" for padding, and
         // activated in case the template is inactive.
         for (int i = start; i < max; i++)
         { 
-            GameObject temp = Instantiate(scr, Vector3.zero, Quaternion.identity) as GameObject;
-            temp.transform.SetParent(par);
-            temp.transform.localScale = Vector3.one;
+            GameObject row = Instantiate(template, Vector3.zero, Quaternion.identity);
+            row.transform.SetParent(par);
+            row.transform.localScale = Vector3.one;
             if (!useName)
-                temp.transform.name = "null";
+                row.transform.name = "null";
             else
-                temp.transform.name = i.ToString();
+                row.transform.name = i.ToString();
 
-            Text txt =temp.GetComponent<Text>();
+            Text txt =row.GetComponent<Text>();
             if (useName)
             {
                 txt.text = i.ToString() + suff;
@@ -450,7 +450,7 @@ public class GUIManager : MonoBehaviour
                 txt.text = string.Empty;
             }
             
-            temp.SetActive(true);
+            row.SetActive(true);
         }
     }
 
@@ -523,8 +523,8 @@ public class GUIManager : MonoBehaviour
             hLabel.text = Mathf.CeilToInt(hMain).ToString() + "'" + Mathf.CeilToInt(hSecond).ToString() + "''";
         }
 
-        // v1 and v2 hold the unit suffixes toggled by ChangeUnityToM.
-        current.text = string.Empty + Mathf.CeilToInt(hMain).ToString() + v1 + " | " + Mathf.CeilToInt(hSecond).ToString() + v2;
+        // mainSuffix and secondSuffix hold the unit suffixes toggled by ChangeUnityToM.
+        current.text = string.Empty + Mathf.CeilToInt(hMain).ToString() + mainSuffix + " | " + Mathf.CeilToInt(hSecond).ToString() + secondSuffix;
         height_inputbox.text = hM;
     }
 
@@ -546,7 +546,7 @@ public class GUIManager : MonoBehaviour
             hLabel.text = Mathf.CeilToInt(hMain).ToString() + "'" + Mathf.CeilToInt(hSecond).ToString() + "''"; 
         }
 
-        current.text = string.Empty + Mathf.CeilToInt(hMain).ToString() + v1 + " | " + Mathf.CeilToInt(hSecond).ToString() + v2;
+        current.text = string.Empty + Mathf.CeilToInt(hMain).ToString() + mainSuffix + " | " + Mathf.CeilToInt(hSecond).ToString() + secondSuffix;
         second_height_inputbox.text = _hM;
     }
 
@@ -566,20 +566,20 @@ public class GUIManager : MonoBehaviour
         }
     }
 
-    string v1 = " m";
-    string v2 = " cm";
+    string mainSuffix = " m";
+    string secondSuffix = " cm";
     public void ChangeUnityToM(bool _value)
     {
         // Suffixes follow the requested unit.
         if (_value)
         {
-            v1 = " m";
-            v2 = " cm";
+            mainSuffix = " m";
+            secondSuffix = " cm";
         }
         else
         {
-            v1 = " ft";
-            v2 = " in";
+            mainSuffix = " ft";
+            secondSuffix = " in";
         }
 
         if (_value)
@@ -637,7 +637,7 @@ public class GUIManager : MonoBehaviour
             // cm, so 2 m 49 cm.
             cm = cm + (m * 12);
             int newCM = Mathf.CeilToInt(2.54f * cm);
-            int newM = (int)(newCM / 100);
+            int newM = newCM / 100;
             int newCM2 = newCM % 100;
 
             curreMTINPUT.text = newM.ToString();
