@@ -163,7 +163,7 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
         int order_id = 0;
         firstListino = string.Empty;
         foreach (string list_key in keyColl) {
-            GameObject listButtonObject = (GameObject)Instantiate(ListTemplate, Vector3.zero, Quaternion.identity);
+            GameObject listButtonObject = Instantiate(ListTemplate, Vector3.zero, Quaternion.identity);
             listButtonObject.name = "CreateListFromJSON_" + list_key;
             // Clones are parented next to the template, so the template must stay inside the
             // scroll content.
@@ -204,7 +204,7 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
         List<string> keyColl = listini[list].types.Keys.ToList();
         int order_id = 1;
         foreach (string key in keyColl) {
-            GameObject buttonObject = (GameObject)Instantiate(CategoryTemplate, Vector3.zero, Quaternion.identity);
+            GameObject buttonObject = Instantiate(CategoryTemplate, Vector3.zero, Quaternion.identity);
             buttonObject.name = "CreateCategoryFromJSON_" + key;
             buttonObject.transform.SetParent(CategoryTemplate.transform.parent);
             buttonObject.transform.localScale = Vector3.one;
@@ -241,7 +241,7 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
         keyColl.Sort();
         int order_id = 0;
         foreach (string key in keyColl) {
-            GameObject buttonObject = (GameObject)Instantiate(ModelTemplate, Vector3.zero, Quaternion.identity);
+            GameObject buttonObject = Instantiate(ModelTemplate, Vector3.zero, Quaternion.identity);
             buttonObject.name = "PRODUCT_" + key;
             buttonObject.transform.SetParent(ModelTemplate.transform.parent);
             buttonObject.transform.localScale = Vector3.one;
@@ -341,7 +341,7 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
         string list = currentListKey, category = currentCategoryKey;
         int order_id = 0;
         foreach (GammaVersione versionData  in listini[list].types[category].models[model_key].versions) {
-            GameObject buttonObject = (GameObject)Instantiate(VersionTemplate, Vector3.zero, Quaternion.identity);
+            GameObject buttonObject = Instantiate(VersionTemplate, Vector3.zero, Quaternion.identity);
             buttonObject.name = "VERSION_" + versionData._name;
             buttonObject.transform.SetParent(VersionTemplate.transform.parent);
             buttonObject.transform.localScale = Vector3.one;
@@ -424,8 +424,8 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
                 // "light" is optional; only the exact string "false" disables it, and a missing
                 // key leaves it true.
                 try {
-                    string d = jModello["parts"][i]["light"].ToString();
-                    if(d == "false") {
+                    string lightValue = jModello["parts"][i]["light"].ToString();
+                    if(lightValue == "false") {
                         gbr.light = false;
                     }
                 } catch (System.Exception ex) {
