@@ -118,7 +118,7 @@ public class ObjectModify : MonoBehaviour
             return;
         }
 
-        bool dummyLine = true;
+        bool doRaycast = true;
 
         if(selected != null) {
             
@@ -129,27 +129,27 @@ public class ObjectModify : MonoBehaviour
             else {
                 touch2 = Input.mousePosition;
             }
-            Rect account = new Rect(buttonInfo.position.x - buttonInfo.rect.width, buttonInfo.position.y - buttonInfo.rect.height, buttonInfo.rect.width * 2, buttonInfo.rect.height * 2);
+            Rect infoButtonRect = new Rect(buttonInfo.position.x - buttonInfo.rect.width, buttonInfo.position.y - buttonInfo.rect.height, buttonInfo.rect.width * 2, buttonInfo.rect.height * 2);
 
-            if(account.Contains(touch2)) {
-                dummyLine = false;
+            if(infoButtonRect.Contains(touch2)) {
+                doRaycast = false;
             }
             else if(ObjectInformation.Instance._active && touch2.x >= Screen.width - Screen.width / 6) {
-                dummyLine = false;
+                doRaycast = false;
             }
             else {
                 ObjectInformation.Instance.ShowINFO();
             }
         }
 
-        if(dummyLine) {
+        if(doRaycast) {
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
 
             if(Physics.Raycast(ray, out hit)) {
-                SelectableObject obj = hit.transform.root.GetComponentInChildren<SelectableObject>();
+                SelectableObject selectable = hit.transform.root.GetComponentInChildren<SelectableObject>();
 
-                if(obj != null) {
+                if(selectable != null) {
                     
                     if(selected == null || selected != hit.transform.gameObject) {
                         
@@ -203,8 +203,8 @@ public class ObjectModify : MonoBehaviour
             father = t.transform.parent.gameObject;
         }
 
-        UI_ContentItemSelectable[] l = GUIManager.Instance.mainGUISelection.gameObject.GetComponentsInChildren<UI_ContentItemSelectable>();
-        foreach(UI_ContentItemSelectable c in l) {
+        UI_ContentItemSelectable[] items = GUIManager.Instance.mainGUISelection.gameObject.GetComponentsInChildren<UI_ContentItemSelectable>();
+        foreach(UI_ContentItemSelectable c in items) {
             Debug.Log("c.sceneObject: " + c.sceneObject.name);
             if(c.sceneObject == father) {
                 Debug.Log("c.gameObject: " + c.gameObject.name);
@@ -249,12 +249,12 @@ public class ObjectModify : MonoBehaviour
                 s.oldMaterials = meshRendererObj[i].sharedMaterials;
                 selectedObjectTemp.Add(s);
 
-                Material selected = new Material(selectionShader);
-                selected.color = outlineColor;
-                selected.SetColor("_SpecColor", Color.black);
-                selected.SetFloat("_Glossiness", 0);
-                selected.name = "_Emission" + meshRendererObj[i].sharedMaterial.name;
-                meshRendererObj[i].material = selected;
+                Material selectionMaterial = new Material(selectionShader);
+                selectionMaterial.color = outlineColor;
+                selectionMaterial.SetColor("_SpecColor", Color.black);
+                selectionMaterial.SetFloat("_Glossiness", 0);
+                selectionMaterial.name = "_Emission" + meshRendererObj[i].sharedMaterial.name;
+                meshRendererObj[i].material = selectionMaterial;
             }
         }
     }
@@ -275,8 +275,7 @@ public class ObjectModify : MonoBehaviour
             else {
                 nMat = (Material)Resources.Load("Materials/" + def, typeof(Material));
             }
-            MeshRenderer[] tpm = toCover.allRenderer.ToArray();
-            mrs = tpm;
+            mrs = toCover.allRenderer.ToArray();
         }
         else if(def != "custom") {
             // Se il materiale è nel mapping usa anche quello, altrimenti usa solo quello directory
@@ -295,8 +294,7 @@ public class ObjectModify : MonoBehaviour
 
             if(mrs[i].transform.name != "SHADOW") {
                 if(nMat.GetFloat("_Mode") == 2) {
-                    Material stich = CameraSetup.Instance.stitchingMaterial;
-                    mrs[i].material = Instantiate(stich);
+                    mrs[i].material = Instantiate(CameraSetup.Instance.stitchingMaterial);
                 }
 
                 mrs[i].material.SetFloat("_Mode", nMat.GetFloat("_Mode"));
