@@ -50,9 +50,9 @@ public class CustomizableRoomLogic : MonoBehaviour {
     /// </summary>
     public void CreateTemplateFromFile(UI_SceneManager.RoomInformation room_info, Texture2D backgroundImage)
     {
-		GameObject iR = Instantiate(Resources.Load("3DTemplate_Empty", typeof(GameObject))) as GameObject;
+		GameObject roomObject = Instantiate(Resources.Load("3DTemplate_Empty", typeof(GameObject))) as GameObject;
 
-		myRoomTemplate = iR.GetComponent<RoomTemplate>();
+		myRoomTemplate = roomObject.GetComponent<RoomTemplate>();
 
         myRoomTemplate.pictureBG = backgroundImage;
 
@@ -74,10 +74,10 @@ public class CustomizableRoomLogic : MonoBehaviour {
         RoomCube.Instance.headersToHideOnDemo[0].SetActive(use3D);
         RoomCube.Instance.headersToHideOnDemo[1].SetActive(false);
 
-        Camera[] comp_cam = iR.GetComponentsInChildren<Camera>();
+        Camera[] cameras = roomObject.GetComponentsInChildren<Camera>();
         // Cameras are added without clearing, so repeated template creation accumulates entries in
         // cameraShift.cameras.
-        foreach (Camera c in comp_cam)
+        foreach (Camera c in cameras)
         {
             cameraShift.cameras.Add(c);
         }
@@ -102,9 +102,9 @@ public class CustomizableRoomLogic : MonoBehaviour {
     }
     public void CreateTemplate(string ind)
     {
-        GameObject iR = Instantiate(Resources.Load(ind, typeof(GameObject))) as GameObject;
+        GameObject roomObject = Instantiate(Resources.Load(ind, typeof(GameObject))) as GameObject;
 
-        myRoomTemplate = iR.GetComponent<RoomTemplate>();
+        myRoomTemplate = roomObject.GetComponent<RoomTemplate>();
         myRoomTemplate.CreateBackground();
         use3D = myRoomTemplate.is3D;
 
@@ -118,10 +118,10 @@ public class CustomizableRoomLogic : MonoBehaviour {
         RoomCube.Instance.headersToHideOnDemo[0].SetActive(use3D);
         RoomCube.Instance.headersToHideOnDemo[1].SetActive(false);
 
-        Camera[] c = iR.GetComponentsInChildren<Camera>();
-        foreach (Camera cc in c)
+        Camera[] cameras = roomObject.GetComponentsInChildren<Camera>();
+        foreach (Camera c in cameras)
         {
-            cameraShift.cameras.Add(cc);
+            cameraShift.cameras.Add(c);
         }
         if (myRoomTemplate.orbit)
         {
@@ -192,7 +192,7 @@ public class CustomizableRoomLogic : MonoBehaviour {
 
 		foreach (MaterialWithThumb st in allUsable){
 
-			GameObject instantiated = Instantiate(textureColorTemplate, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject instantiated = Instantiate(textureColorTemplate, Vector3.zero, Quaternion.identity);
 			instantiated.transform.SetParent(textureScrollBar);
 			instantiated.transform.localScale = Vector3.one;
 			instantiated.transform.name = st._name;
@@ -216,9 +216,9 @@ public class CustomizableRoomLogic : MonoBehaviour {
 			Text[] labels = instantiated.GetComponentsInChildren<Text>(true);
 			labels[0].text = st.displayName;
 
-			ButtonBehaviorOnClick lut = instantiated.GetComponent<ButtonBehaviorOnClick>();
-			lut.objName = st._name;
-			lut.funtionName = _function;
+			ButtonBehaviorOnClick clickBehaviour = instantiated.GetComponent<ButtonBehaviorOnClick>();
+			clickBehaviour.objName = st._name;
+			clickBehaviour.funtionName = _function;
             instantiated.SetActive(true);
             allThumbCreate.Add(instantiated);
 		}
@@ -229,7 +229,7 @@ public class CustomizableRoomLogic : MonoBehaviour {
 		
 		foreach (Template t in templates){
 			if (t.isAvailable){
-                GameObject buttonObject = (GameObject)Instantiate(room_grid_template, Vector3.zero, Quaternion.identity);
+                GameObject buttonObject = Instantiate(room_grid_template, Vector3.zero, Quaternion.identity);
                 buttonObject.transform.SetParent(room_grid_template.transform.parent);
                 buttonObject.transform.localScale = Vector3.one;
 
@@ -255,13 +255,13 @@ public class CustomizableRoomLogic : MonoBehaviour {
         float finaValueCameraPOS = cameraShift.finalValueCameraPOS;
 		float finaValueCameraROT = cameraShift.finalValueCameraROT;
 
-        float currentRatio = (float)Screen.width/(float)Screen.height;
-		float w = 1.3333334f;
+        float currentRatio = (float)Screen.width/Screen.height;
+		float fourByThree = 1.3333334f;
         string dbg = "null";
 
         // Ratios are compared at two decimals; anything but 4:3 (1.33) uses the widescreen
         // targets, e.g. 16:9 gives 1.78.
-        if (currentRatio.ToString("#.##") != w.ToString("#.##")) {
+        if (currentRatio.ToString("#.##") != fourByThree.ToString("#.##")) {
             dbg = "INTERNAL";
 			finaValueCameraPOS = cameraShift.finalValueCameraPOSW;
 			finaValueCameraROT = cameraShift.finalValueCameraROTW;
@@ -331,8 +331,8 @@ public class CustomizableRoomLogic : MonoBehaviour {
 
 
     void ShiftInTimePlane(float f){
-        Vector3 v3 = cameraShift.rawPlane.localPosition;
-		cameraShift.rawPlane.localPosition = new Vector3(v3.x, f, v3.z);
+        Vector3 planePosition = cameraShift.rawPlane.localPosition;
+		cameraShift.rawPlane.localPosition = new Vector3(planePosition.x, f, planePosition.z);
         
     }
 
@@ -342,9 +342,9 @@ public class CustomizableRoomLogic : MonoBehaviour {
     void ShiftInTime(float f){
         
         
-		Rect rr = new Rect(0,f,1,1);
+		Rect viewport = new Rect(0,f,1,1);
 		foreach( Camera c in cameraShift.cameras){
-			c.rect = rr;
+			c.rect = viewport;
 		}
         OffsetCamera.PanCamera(sceneCamera, new Vector2(0, f*0.155f));
 
@@ -390,9 +390,7 @@ public class CustomizableRoomLogic : MonoBehaviour {
 		
 		public Material LoadMaterial(){
 			
-			Material m = Resources.Load<Material>(_name);
-			
-			return m;
+			return Resources.Load<Material>(_name);
 		}
 
 		void UnloadMaterial(){
