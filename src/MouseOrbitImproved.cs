@@ -208,9 +208,9 @@ public class MouseOrbitImproved : MonoBehaviour
             }
 
             UI_ContentItemSelectable[] listToDelete = GameObject.FindObjectsOfType<UI_ContentItemSelectable>();
-            foreach (var items in listToDelete)
+            foreach (var item in listToDelete)
             {
-                Debug.Log("DELETE " + items.sceneObject.transform.name);
+                Debug.Log("DELETE " + item.sceneObject.transform.name);
             }
 
             if (newTarget != null)
@@ -288,15 +288,14 @@ public class MouseOrbitImproved : MonoBehaviour
     {
         if (target != null)
         {
-            Quaternion quaternion = Quaternion.Euler(y, x, 0);
-            float zoom = pinch;
+            Quaternion rotation = Quaternion.Euler(y, x, 0);
             // distance changes by 5 times pinch each frame and always stays within distanceMin to
             // distanceMax.
-            distance = Mathf.Clamp(distance - zoom * 5f, distanceMin, distanceMax);
+            distance = Mathf.Clamp(distance - pinch * 5f, distanceMin, distanceMax);
             Vector3 negDistance = new Vector3(0.0f, 0.0f, -distance);
             // The camera orbits a point 0.5 above the target.
-            Vector3 position = quaternion * negDistance + target.position + (Vector3.up * 0.5f);
-            transform.rotation = quaternion;
+            Vector3 position = rotation * negDistance + target.position + (Vector3.up * 0.5f);
+            transform.rotation = rotation;
             transform.position = position;
         }
     }
