@@ -64,19 +64,19 @@ public class DrawRoomCubeLine : MonoBehaviour
         {
             // The aspect ratio is rounded to two decimals. 1024x768 gives 1.33, which matches 4:3
             // and sets FOV 54.5. A ratio of 1.6 sets 52, and any other ratio sets 50.
-            double calculus1 = (float)Screen.width / (float)Screen.height;
-            double calculus2 = 4f / 3f;
-            double calculus3 = 1.6f;
+            double aspect = (float)Screen.width / Screen.height;
+            double fourByThree = 4f / 3f;
+            double sixteenByTen = 1.6f;
 
-            calculus1 = Math.Round(calculus1, 2);
-            calculus2 = Math.Round(calculus2, 2);
-            calculus3 = Math.Round(calculus3, 2);
+            aspect = Math.Round(aspect, 2);
+            fourByThree = Math.Round(fourByThree, 2);
+            sixteenByTen = Math.Round(sixteenByTen, 2);
 
-            if (Mathf.Approximately((float)calculus1, (float)calculus2))
+            if (Mathf.Approximately((float)aspect, (float)fourByThree))
             {
                 cm.fieldOfView = 54.5f;
             }
-            else if (Mathf.Approximately((float)calculus1, (float)calculus3))
+            else if (Mathf.Approximately((float)aspect, (float)sixteenByTen))
             {
                 cm.fieldOfView = 52f;
             }
@@ -177,69 +177,69 @@ public class DrawRoomCubeLine : MonoBehaviour
         if (seg == 0) seg = segments;
         // Each line gets its own material copy, so recolouring one line does not change the shared
         // lineMaterial.
-        Material whiteLine = new Material(lineMaterial);
-        whiteLine.color = _color;
+        Material lineMaterialCopy = new Material(lineMaterial);
+        lineMaterialCopy.color = _color;
 
         // A spline with seg segments needs seg + 1 points.
-        vl = new VectorLine("Spline", new Vector3[seg + 1], whiteLine, spessore, LineType.Continuous, Joins.Fill);
+        vl = new VectorLine("Spline", new Vector3[seg + 1], lineMaterialCopy, spessore, LineType.Continuous, Joins.Fill);
         vl.SetColor(_color);
 
         vl.MakeSpline(array, seg, loop);
     }
 
-    void UpdateLines(ref VectorLine vl, Vector3[] array, int seg, bool endCap, string acLine, Color _default)
+    void UpdateLines(ref VectorLine vl, Vector3[] array, int seg, bool endCap, string segmentName, Color _default)
     {
         if (seg == 0) seg = segments;
  
-        var yellowColor = _default;
+        var lineColor = _default;
         //set color
 
 
         if (RoomCube.Instance != null && !CameraSetup.Instance.perspectiveCubeInPosition)
         {
-            string[] _param = new string[2];
+            string[] wallSegments = new string[2];
             switch (RoomCube.Instance.actualWall)
             {
                 case RoomCube.Pareti.Frontale:
-                    _param = segmentiFrontale;
+                    wallSegments = segmentiFrontale;
                     break;
                 case RoomCube.Pareti.Pavimento:
-                    _param = segmentiPavimento;
+                    wallSegments = segmentiPavimento;
                     break;
                 case RoomCube.Pareti.Soffitto:
-                    _param = segmentiSoffitto;
+                    wallSegments = segmentiSoffitto;
                     break;
                 case RoomCube.Pareti.Sinistra:
-                    _param = segmentiLatoSX;
+                    wallSegments = segmentiLatoSX;
                     break;
                 case RoomCube.Pareti.Destra:
-                    _param = segmentiLatoDX;
+                    wallSegments = segmentiLatoDX;
                     break;
                 case RoomCube.Pareti.LatoSuperiore:
-                    _param = segmentoSuperiore;
+                    wallSegments = segmentoSuperiore;
                     break;
                 case RoomCube.Pareti.LatoInferiore:
-                    _param = segmentoInferiore;
+                    wallSegments = segmentoInferiore;
                     break;
                 case RoomCube.Pareti.LatoDestro:
-                    _param = segmentoDestro;
+                    wallSegments = segmentoDestro;
                     break;
                 case RoomCube.Pareti.LatoSinistro:
-                    _param = segmentoSinistro;
+                    wallSegments = segmentoSinistro;
                     break;
             }
-            foreach (var item in _param)
+            foreach (var item in wallSegments)
             {
 
-                if(item == acLine)
+                if(item == segmentName)
                 {
-                    yellowColor = Color.yellow;
+                    lineColor = Color.yellow;
                     break;
                 }
             }
         }
         
-        vl.SetColor(yellowColor);
+        vl.SetColor(lineColor);
         // An end-capped line is drawn open, and any other line is drawn as a closed loop.
         vl.MakeSpline(array, seg, !endCap);
         vl.Draw3D();
