@@ -41,24 +41,24 @@ public static class Valnomex_LL_Draw
 
         float half = grid_size * 0.5f;
         float gap = 0;
-        Color c1 = color_main;
+        Color lineColor = color_main;
 
         // Draws grid_size / grid_step + 1 lines each way, e.g. size 10 with step 0.5 gives 21
         // lines from -5 to 5.
         for (int i = 0; i <= grid_size / grid_step; i++)
         {
-            float add_dist_foo = 0;
+            float lift = 0;
             // Every tenth line starting with the first uses color_main and is raised 0.01 so it
             // sits above the secondary lines instead of z-fighting with them.
             if (gap == 0)
             {
-                c1 = color_main;
+                lineColor = color_main;
                 gap = 10;
-                add_dist_foo = 0.01f;
+                lift = 0.01f;
             }
             else
             {
-                c1 = color_secondary;
+                lineColor = color_secondary;
             }
 
             float step = i * grid_step;
@@ -66,22 +66,22 @@ public static class Valnomex_LL_Draw
 
             // The same offset serves as X for the line along Z and as Z for the line along X, so
             // one loop draws both directions.
-            Vector3 dwa = new Vector3(step, add_dist_foo + distance_from_zero, -half);
-            Vector3 dwb = new Vector3(step, add_dist_foo + distance_from_zero, half);
+            Vector3 lineStart = new Vector3(step, lift + distance_from_zero, -half);
+            Vector3 lineEnd = new Vector3(step, lift + distance_from_zero, half);
 
             GL.Begin(GL.LINES);
-            GL.Color(c1);
-            GL.Vertex3(dwa.x, dwa.y, dwa.z);
-            GL.Vertex3(dwb.x, dwb.y, dwb.z);
+            GL.Color(lineColor);
+            GL.Vertex3(lineStart.x, lineStart.y, lineStart.z);
+            GL.Vertex3(lineEnd.x, lineEnd.y, lineEnd.z);
             GL.End();
 
-            dwa = new Vector3(-half, add_dist_foo + distance_from_zero, step);
-            dwb = new Vector3(half, add_dist_foo + distance_from_zero, step);
+            lineStart = new Vector3(-half, lift + distance_from_zero, step);
+            lineEnd = new Vector3(half, lift + distance_from_zero, step);
 
             GL.Begin(GL.LINES);
-            GL.Color(c1);
-            GL.Vertex3(dwa.x, dwa.y, dwa.z);
-            GL.Vertex3(dwb.x, dwb.y, dwb.z);
+            GL.Color(lineColor);
+            GL.Vertex3(lineStart.x, lineStart.y, lineStart.z);
+            GL.Vertex3(lineEnd.x, lineEnd.y, lineEnd.z);
             GL.End();
 
             gap--;
@@ -96,38 +96,34 @@ public static class Valnomex_LL_Draw
     /// </summary>
     public static void DrawRect(Vector3[] pointlist, Color color_main, Color color_secondary)
     {
-        Color c1 = color_main;
-
         for (int i = 0; i < pointlist.Length; i++)
         {
             Vector3 pa = pointlist[i];
-            int newPoint = i + 1;
+            int nextIndex = i + 1;
             if (i == pointlist.Length - 1)
             {
-                newPoint = 0;
+                nextIndex = 0;
             }
-            Vector3 pb = pointlist[newPoint];
+            Vector3 pb = pointlist[nextIndex];
 
-            DrawLine(pa, pb, c1);
+            DrawLine(pa, pb, color_main);
         }
     }
 
 
     public static void DrawRect(Vector3[] pointlist, float t1, float t2, Color color_main, Color color_secondary, bool isGround)
     {
-        Color c1 = color_main;
-
         for (int i = 0; i < pointlist.Length; i++)
         {
             Vector3 pa = pointlist[i];
-            int newPoint = i + 1;
+            int nextIndex = i + 1;
             if (i == pointlist.Length - 1)
             {
-                newPoint = 0;
+                nextIndex = 0;
             }
-            Vector3 pb = pointlist[newPoint];
+            Vector3 pb = pointlist[nextIndex];
 
-            DrawLine(pa, pb, t1, t2, c1, isGround);
+            DrawLine(pa, pb, t1, t2, color_main, isGround);
         }
     }
 
