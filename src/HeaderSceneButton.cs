@@ -45,8 +45,8 @@ public class HeaderSceneButton : MonoBehaviour {
         // While a RoomTemplate is in orbit mode, buttons whose name contains "save" stay hidden.
         // FindObjectOfType scans the scene on each call.
         bool canShowAll = true;
-        RoomTemplate rt = FindObjectOfType(typeof(RoomTemplate)) as RoomTemplate;
-        if (rt != null && rt.orbit) {
+        RoomTemplate roomTemplate = FindObjectOfType(typeof(RoomTemplate)) as RoomTemplate;
+        if (roomTemplate != null && roomTemplate.orbit) {
             canShowAll = false;
         }
         foreach (GameObject item in GO_buttons) {
