@@ -129,41 +129,41 @@ public class InputLogic : MonoBehaviour
                 Vector3 position = gesture.GetTouchToWordlPoint(5.0f);
                 position = new Vector3(position.x, 0, position.y);
 
-                Vector3 pos = position - deltaPosition;
+                Vector3 targetPosition = position - deltaPosition;
                 UpdateDistance();
 
                 // Expects XLLimit.x <= XRLimit.x and ZFLimit.z <= ZLimit.z; Mathf.Clamp does not
                 // swap reversed bounds.
-                pos = new Vector3(Mathf.Clamp(pos.x, XLLimit.x, XRLimit.x), pos.y,
-                                  Mathf.Clamp(pos.z, ZFLimit.z, ZLimit.z));
+                targetPosition = new Vector3(Mathf.Clamp(targetPosition.x, XLLimit.x, XRLimit.x), targetPosition.y,
+                                  Mathf.Clamp(targetPosition.z, ZFLimit.z, ZLimit.z));
                   
                 // This distance includes y as well as x and z.
-                currentdeltaPosition = Vector3.Distance(ObjectModify.Instance.selected.transform.position, pos);
+                currentdeltaPosition = Vector3.Distance(ObjectModify.Instance.selected.transform.position, targetPosition);
 
                 // A step shorter than maxValidStep (10 by default) is applied. A longer step
                 // leaves the piece's x and z unchanged, so a sudden jump in the touch point cannot
                 // throw the piece across the room.
                 if (currentdeltaPosition < maxValidStep) {
-                    ObjectModify.Instance.selected.transform.position = pos;
+                    ObjectModify.Instance.selected.transform.position = targetPosition;
                 } else { 
 
-                    if (pos.x < ObjectModify.Instance.selected.transform.position.x) {
-                        pos = new Vector3(ObjectModify.Instance.selected.transform.position.x, pos.y,
-                                          pos.z);
+                    if (targetPosition.x < ObjectModify.Instance.selected.transform.position.x) {
+                        targetPosition = new Vector3(ObjectModify.Instance.selected.transform.position.x, targetPosition.y,
+                                          targetPosition.z);
                     }
-                    if (pos.x > ObjectModify.Instance.selected.transform.position.x) {
-                        pos = new Vector3(ObjectModify.Instance.selected.transform.position.x, pos.y,
-                            pos.z);
+                    if (targetPosition.x > ObjectModify.Instance.selected.transform.position.x) {
+                        targetPosition = new Vector3(ObjectModify.Instance.selected.transform.position.x, targetPosition.y,
+                            targetPosition.z);
                     }
-                    if (pos.z < ObjectModify.Instance.selected.transform.position.z) {
-                        pos = new Vector3(pos.x, pos.y,
+                    if (targetPosition.z < ObjectModify.Instance.selected.transform.position.z) {
+                        targetPosition = new Vector3(targetPosition.x, targetPosition.y,
                             ObjectModify.Instance.selected.transform.position.z);
-                        ObjectModify.Instance.selected.transform.position = pos;
+                        ObjectModify.Instance.selected.transform.position = targetPosition;
                     }
-                    if (pos.z > ObjectModify.Instance.selected.transform.position.z) {
-                        pos = new Vector3(pos.x, pos.y,
+                    if (targetPosition.z > ObjectModify.Instance.selected.transform.position.z) {
+                        targetPosition = new Vector3(targetPosition.x, targetPosition.y,
                             ObjectModify.Instance.selected.transform.position.z);
-                        ObjectModify.Instance.selected.transform.position = pos;
+                        ObjectModify.Instance.selected.transform.position = targetPosition;
                     }
                 }
             }
