@@ -250,7 +250,6 @@ public class CustomizableRoomLogic : MonoBehaviour {
 
         // Returns quietly while the list is empty or its first camera is missing.
         if (cameraShift == null || cameraShift.cameras.Count == 0 || cameraShift.cameras[0] == null) { return; }
-        float tempShiftValue = cameraShift.yShiftValue;
         float tempSHIFTRAWPlane = -cameraShift.yShiftValue / 2;
         float finaValueCameraPOS = cameraShift.finalValueCameraPOS;
 		float finaValueCameraROT = cameraShift.finalValueCameraROT;
@@ -276,7 +275,6 @@ public class CustomizableRoomLogic : MonoBehaviour {
         float currentPlaneValue = cameraShift.finaPlanelValue;
         // Reset animates back to the captured plane height and zero camera offset and rotation.
         if (reset){
-            tempShiftValue = 0f;
             tempSHIFTRAWPlane = cameraShift.yShiftValue / 2;
             currentPlaneValue = cameraShift.startPlaneValue;
 

@@ -186,8 +186,7 @@ public class GUIManager : MonoBehaviour
         if (!activeColorLerp)
             return;
 
-        ColorBlock colorBlock = new ColorBlock();
-        colorBlock = addItemButton.colors;
+        ColorBlock colorBlock = addItemButton.colors;
         // Lerping a fraction of the remaining distance each frame eases toward the target; at 60
         // fps the factor is about 0.17.
         colorBlock.normalColor = Color.Lerp(colorBlock.normalColor, destinationColor, Time.deltaTime * 10);
@@ -508,7 +507,6 @@ public class GUIManager : MonoBehaviour
         // only.
         hMain = int.Parse(hM);
 
-        float temp = mainScroll.value;
         if (actualType == ValueType.Metre)
         {
             // E.g. 2 m and 75 cm give 2 + 75/100 = 2.75.

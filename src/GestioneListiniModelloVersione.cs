@@ -397,8 +397,7 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
         // layout.
         try {
             int count = jModello["parts"].Count;
-        } catch (System.Exception ex) {
-            string d = ex.Message;
+        } catch (System.Exception) {
             isNEW = false;
         }
         if (isNEW) {
@@ -428,8 +427,7 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
                     if(lightValue == "false") {
                         gbr.light = false;
                     }
-                } catch (System.Exception ex) {
-                    string e = ex.Message;
+                } catch (System.Exception) {
                 }
 
                 gbr.default_mat_category = "null";
@@ -483,7 +481,6 @@ public class GestioneListiniModelloVersione : MonoBehaviour {
                 gbr.default_mat_category = mats;
                 gbr.default_mat_name = "null";
                 if (jModello["accessory_parts"][i]["default"].ToString().Contains("|")) {
-                    string def_mat_name = jModello["accessory_parts"][i]["default"].ToString();
                     string[] parse = jModello["accessory_parts"][i]["default"].ToString().Split('|');
                     gbr.default_mat_category = parse[0].ToLower();
                     gbr.default_mat_name = parse[1].ToLower();

@@ -328,7 +328,6 @@ public class ObjectModify : MonoBehaviour
     {
         if(selected == null) //If there is no selected object
             return;
-        MeshRenderer[] meshRendererObjSelected = selected.GetComponentsInChildren<MeshRenderer>();//Get all meshrenderer in child
         for(int i = 0; i < selectedObjectTemp.Count; i++) {
             Destroy(selectedObjectTemp[i].mesh.sharedMaterial);//Selection material
             selectedObjectTemp[i].mesh.materials = selectedObjectTemp[i].oldMaterials;//Restore old material
@@ -415,7 +414,6 @@ public class ReverseNormals : MonoBehaviour
                 mesh.SetTriangles(triangles, m);
             }
 
-            var resetNormals = mesh.normals;
             for(var i = 0; i < normals.Length; i++)
                 normals[i] = -normals[i];
             mesh.normals = normals;

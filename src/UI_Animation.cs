@@ -217,8 +217,7 @@ public class UI_Animation : MonoBehaviour
         if (!activeColorLerp)
             return;
 
-        ColorBlock colorBlock = new ColorBlock();
-        colorBlock = itemButton.colors;
+        ColorBlock colorBlock = itemButton.colors;
         colorBlock.normalColor = Color.Lerp(colorBlock.normalColor, destinationColor, Time.deltaTime * 12);
         itemButton.colors = colorBlock;
     }
