@@ -117,7 +117,7 @@ public class CameraSetup : MonoBehaviour
         backGround43.SetNativeSize();
 
         //ADAPTIVE
-        float screenAspect = (float)Screen.width / (float)Screen.height;
+        float screenAspect = (float)Screen.width / Screen.height;
         float backGroundAspcet = bgRect.sizeDelta.x / bgRect.sizeDelta.y;
         // Image narrower than the screen: fit width to the canvas and scale height. A 4:3 image on
         // a 16:9 canvas of 1920x1080 becomes 1920x1440, overflowing vertically rather than leaving
@@ -404,21 +404,21 @@ public class CameraSetup : MonoBehaviour
 
         // The occlusion material name is tried in two casings because the lookup is
         // case-sensitive.
-        Material tmp = (Material) bundle.LoadAsset("_Material_occlusion_" + model_version);
-        if (tmp == null)
+        Material bundleOcclusion = (Material) bundle.LoadAsset("_Material_occlusion_" + model_version);
+        if (bundleOcclusion == null)
         {
-            tmp = (Material) bundle.LoadAsset("_material_occlusion_" + model_version);
+            bundleOcclusion = (Material) bundle.LoadAsset("_material_occlusion_" + model_version);
         }
 
-        Texture occulsion = tmp.GetTexture("_DetailAlbedoMap");
-        float uvSec = tmp.GetFloat("_UVSec");
+        Texture occulsion = bundleOcclusion.GetTexture("_DetailAlbedoMap");
+        float uvSec = bundleOcclusion.GetFloat("_UVSec");
 
         // This is the shared asset, not a copy, so its occlusion texture is overwritten for every
         // later load; parts copy it below.
         Material mtocclusionMaterial = occlusionMaterial;
 
-        mtocclusionMaterial.SetTexture("_DetailAlbedoMap", tmp.GetTexture("_DetailAlbedoMap"));
-        mtocclusionMaterial.SetFloat("_UVSec", tmp.GetFloat("_UVSec"));
+        mtocclusionMaterial.SetTexture("_DetailAlbedoMap", bundleOcclusion.GetTexture("_DetailAlbedoMap"));
+        mtocclusionMaterial.SetFloat("_UVSec", bundleOcclusion.GetFloat("_UVSec"));
 
         GameObject cube = Instantiate(asset) as GameObject;
 
@@ -452,12 +452,12 @@ public class CameraSetup : MonoBehaviour
 
             // Part names are matched on the lowercase text before the first space, so "seat 1" and
             // "seat 2" share the key "seat".
-            string[] st = render.transform.name.ToLower().Split(' ');
-            if (CoveringManagement.Instance.customMaterials.ContainsKey(st[0]))
+            string[] nameWords = render.transform.name.ToLower().Split(' ');
+            if (CoveringManagement.Instance.customMaterials.ContainsKey(nameWords[0]))
             {
-                if (CoveringManagement.Instance.customMaterials[st[0]].GetTexture("_DetailAlbedoMap") == null)
+                if (CoveringManagement.Instance.customMaterials[nameWords[0]].GetTexture("_DetailAlbedoMap") == null)
                 {
-                    if (CoveringManagement.Instance.customMaterials[st[0]].GetFloat("_Mode") != 2)
+                    if (CoveringManagement.Instance.customMaterials[nameWords[0]].GetFloat("_Mode") != 2)
                     {
                         render.material = occlusionMaterialNoLights;
                     }
@@ -470,7 +470,7 @@ public class CameraSetup : MonoBehaviour
 
                 MeshRenderer[] m = new MeshRenderer[1];
                 m[0] = render.GetComponent<MeshRenderer>();
-                ObjectModify.Instance.ApplyNewMaterial(Instantiate(CoveringManagement.Instance.customMaterials[st[0]]),
+                ObjectModify.Instance.ApplyNewMaterial(Instantiate(CoveringManagement.Instance.customMaterials[nameWords[0]]),
                     m,"custom");
             }
         }        
