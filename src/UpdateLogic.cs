@@ -551,13 +551,13 @@ public class UpdateLogic : MonoBehaviour
          downloadAssetDone = true;
     }
 
-    IEnumerator ParallelDownloadAsset(float step, int i, List<string> toDownload, JsonData jMapper)
+    IEnumerator ParallelDownloadAsset(float step, int modelIndex, List<string> toDownload, JsonData jMapper)
     {
         cuncurrentDownload++;
 
-        string client = jMapper["model"][i]["client"].ToString();
-        string _name = jMapper["model"][i]["name"].ToString();
-        string thumb_category = jMapper["model"][i]["thumb_category"].ToString();
+        string client = jMapper["model"][modelIndex]["client"].ToString();
+        string _name = jMapper["model"][modelIndex]["name"].ToString();
+        string thumb_category = jMapper["model"][modelIndex]["thumb_category"].ToString();
 
         if (toDownload.Contains(_name))
         {            
@@ -591,7 +591,7 @@ public class UpdateLogic : MonoBehaviour
                 int max = jMapperModel["model"][0]["variant"].Count;
                 for (int j = 0; j < max; j++)
                 {
-                    float v = step * ((float)j / (float)max);
+                    float v = step * ((float)j / max);
 
                     string thumb = jMapperModel["model"][0]["variant"][j]["thumb"].ToString();
                     string paththumb = URL + client + "/" + _name + "/" + thumb;
@@ -688,7 +688,7 @@ public class UpdateLogic : MonoBehaviour
             toDownload = keys;
         }
 
-        float step = 1f / (float)mtLibrary.Count;
+        float step = 1f / mtLibrary.Count;
 
 
         int i = 0;
@@ -704,17 +704,17 @@ public class UpdateLogic : MonoBehaviour
             string _name = k.ToLower();
             string pathDownload = URL + "materials/" + _name + ".valnomex";
             pathDownload = pathDownload.Replace(" ", "%20");
-            WWW wwwModelJSON = new WWW(pathDownload);
-            yield return wwwModelJSON;
-            if (string.IsNullOrEmpty(wwwModelJSON.error) && IsInsideDataPath(dataPATH + "materials/" + _name + ".valnomex"))
+            WWW wwwMaterial = new WWW(pathDownload);
+            yield return wwwMaterial;
+            if (string.IsNullOrEmpty(wwwMaterial.error) && IsInsideDataPath(dataPATH + "materials/" + _name + ".valnomex"))
             {
                 if (!Directory.Exists(dataPATH + "materials/"))
                     Directory.CreateDirectory(dataPATH + "materials/");
 
-                File.WriteAllBytes(dataPATH + "materials/" + _name + ".valnomex", wwwModelJSON.bytes);
+                File.WriteAllBytes(dataPATH + "materials/" + _name + ".valnomex", wwwMaterial.bytes);
 
             }
-            wwwModelJSON.Dispose();
+            wwwMaterial.Dispose();
 
             i++;
 
