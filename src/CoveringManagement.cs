@@ -142,9 +142,9 @@ public IEnumerator CreateCoveringList(string indexMainCategory, string secondCat
     // skipped.
     if (availables != null)
     {
-        foreach (string stt in availables)
+        foreach (string category in availables)
         {
-            available.Add(stt);
+            available.Add(category);
         }
     }
     
@@ -193,22 +193,22 @@ public IEnumerator CreateCoveringList(string indexMainCategory, string secondCat
         allSecondCatCreated.Clear();
         
         
-    List<string> sts = usableMaterials.Keys.ToList();
+    List<string> usableCategories = usableMaterials.Keys.ToList();
     
     string sdebug = string.Empty;
     
-          foreach (string ss in sts)
+          foreach (string ss in usableCategories)
           {
               sdebug += ss + "\n";
           }
       
            Debug.LogWarning( "usableMaterials: " + sdebug );
             // Throws if usableMaterials is empty; at least one key is required on this path.
-            Debug.LogWarning( "S: " + sts[0] );
+            Debug.LogWarning( "S: " + usableCategories[0] );
         
     
      // An unknown key yields "_none", and the rivestimentiMain lookup below then throws.
-     indexMainCategory = GetMainCategory(sts[0]);
+     indexMainCategory = GetMainCategory(usableCategories[0]);
        
         materialLibraryData.content_text.text = indexMainCategory.ToUpper();
         
@@ -230,7 +230,7 @@ public IEnumerator CreateCoveringList(string indexMainCategory, string secondCat
             if ((isAccessories && available.Contains(s)) || !isAccessories)
             {
                 
-            if (!sts.Contains(s))
+            if (!usableCategories.Contains(s))
                 {
                     continue;
                 }
@@ -246,7 +246,7 @@ public IEnumerator CreateCoveringList(string indexMainCategory, string secondCat
             
                 
                 
-                 GameObject instantiated = Instantiate(MaterialCategoryTemplate, Vector3.zero, Quaternion.identity) as GameObject;
+                 GameObject instantiated = Instantiate(MaterialCategoryTemplate, Vector3.zero, Quaternion.identity);
            
                   instantiated.transform.name = "MAT_" + rivestimentiMain[indexMainCategory].sottoCategoriaRivestimenti[s]._name.Replace("_"," ").ToUpper();
                   
@@ -351,7 +351,7 @@ public IEnumerator CreateCoveringList(string indexMainCategory, string secondCat
            {
                continue;
            }
-                             GameObject buttonObject = Instantiate(MaterialThumbTemplate, Vector3.zero, Quaternion.identity) as GameObject;
+                             GameObject buttonObject = Instantiate(MaterialThumbTemplate, Vector3.zero, Quaternion.identity);
             buttonObject.transform.SetParent(MaterialThumbTemplate.transform.parent) ;
             buttonObject.transform.localScale = Vector3.one;
             // Uses the catalogue index, so skipped materials leave gaps; the relative order still
@@ -438,19 +438,19 @@ public IEnumerator CreateCoveringList(string indexMainCategory, string secondCat
 
                     AssetBundle bundle = AssetBundle.LoadFromMemory(bdBytes);
 
-          string[] allBundles = bundle.GetAllAssetNames();
+          string[] assetNames = bundle.GetAllAssetNames();
                                     
                     string db = string.Empty;
                        
-                            foreach (string s in allBundles)
+                            foreach (string s in assetNames)
                             {
                                    db+="\n"+ s;
                                           // Thumbnail textures are recognised by the "_thumbnail"
                                           // name part; every other asset is treated as a material.
                                           if (s.Contains("_thumbnail") && !s.Contains(".mat"))
                                             {
-                                               string[] st = s.Split('/');
-                                               string nm = st[st.Length - 1].Replace("_thumbnail", string.Empty);
+                                               string[] pathParts = s.Split('/');
+                                               string nm = pathParts[pathParts.Length - 1].Replace("_thumbnail", string.Empty);
                                                 int inFORMAT = nm.LastIndexOf('.');
                                                 // Strips the extension, e.g. "oak_thumbnail.png"
                                                 // becomes "oak". A name with no dot makes Remove(-1)
@@ -477,8 +477,8 @@ public IEnumerator CreateCoveringList(string indexMainCategory, string secondCat
                                             }
                                             else
                                             {
-                                                                  string[] st = s.Split('/');
-                                                   string nm = st[st.Length - 1].Replace(".mat", string.Empty);
+                                                                  string[] pathParts = s.Split('/');
+                                                   string nm = pathParts[pathParts.Length - 1].Replace(".mat", string.Empty);
 
                                                     if (bundle.Contains(s))
                                                   {
@@ -599,14 +599,14 @@ public string GetMainCategory(string mat)
 
           AssetBundle bundle = AssetBundle.LoadFromMemory(bdBytes);
 
-          string[] allBundles = bundle.GetAllAssetNames();
+          string[] assetNames = bundle.GetAllAssetNames();
         
-            foreach (string s in allBundles)
+            foreach (string s in assetNames)
               {
                                           if (!s.Contains("_thumbnail"))
                                             {
-                                               string[] st = s.Split('/');
-                                               string nm = st[st.Length - 1].Replace( ".mat",string.Empty);
+                                               string[] pathParts = s.Split('/');
+                                               string nm = pathParts[pathParts.Length - 1].Replace( ".mat",string.Empty);
 
                                                     if (bundle.Contains(s))
                                                     {
