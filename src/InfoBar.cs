@@ -31,8 +31,8 @@ public class InfoBar : MonoBehaviour
     public List<Toggle> contentTab = new List<Toggle>();
 
     public bool isIn;
-    Rect rt;
-    Rect rtY;
+    Rect sideBarArea;
+    Rect bottomBarArea;
     Vector2 mouseInputPosition;
 
     void Update()
@@ -47,15 +47,15 @@ public class InfoBar : MonoBehaviour
         float widthMenu = infoBarRect.sizeDelta.x * Screen.width / 2048;
         float heightMenu = bottomBarRect.sizeDelta.y * Screen.height / 1536;
 
-        // rt is the right strip under the side bar and rtY the bottom strip; both use a
-        // bottom-left origin, like Input.mousePosition.
-        rt = new Rect(Screen.width - widthMenu, 0, widthMenu, Screen.height); 
-        rtY = new Rect(0, 0, Screen.width, heightMenu); 
+        // sideBarArea is the right strip under the side bar and bottomBarArea the bottom strip;
+        // both use a bottom-left origin, like Input.mousePosition.
+        sideBarArea = new Rect(Screen.width - widthMenu, 0, widthMenu, Screen.height); 
+        bottomBarArea = new Rect(0, 0, Screen.width, heightMenu); 
 
-        if (rt.Contains(mouseInputPosition)){
+        if (sideBarArea.Contains(mouseInputPosition)){
             isIn = true;
         }
-        else if(isBottomBarVisible && rtY.Contains(mouseInputPosition)){
+        else if(isBottomBarVisible && bottomBarArea.Contains(mouseInputPosition)){
             isIn = true;
         }
         else{
@@ -129,12 +129,12 @@ public class InfoBar : MonoBehaviour
        yield return null;
     }
 
-    public void EnableInfoBar(bool st){
-        isInfoBarVisible = st;
-        ObjectModify.Instance.infoBar = st;
+    public void EnableInfoBar(bool visible){
+        isInfoBarVisible = visible;
+        ObjectModify.Instance.infoBar = visible;
 
         // Opening the bar switches off every content tab.
-        if (st) {
+        if (visible) {
             foreach (Toggle t in contentTab) {
                 if (t.isOn)
                     t.isOn = false;
@@ -154,7 +154,7 @@ public class InfoBar : MonoBehaviour
         allCoveringButton.Clear();
 
         for (int i = 0; i < coverings.Count; i++) {
-            GameObject go = Instantiate(coveringTemplate, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject go = Instantiate(coveringTemplate, Vector3.zero, Quaternion.identity);
             // SetParent keeps world scale by default, so the local scale is reset to one after
             // parenting.
             go.transform.SetParent(coveringGroup);
