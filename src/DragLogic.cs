@@ -32,10 +32,10 @@ public class DragLogic : MonoBehaviour
     {
 
         var hit = new RaycastHit();
-        var pos = camera.ScreenPointToRay(Input.mousePosition);
+        var cursorRay = camera.ScreenPointToRay(Input.mousePosition);
 
         // Nothing moves unless the cursor ray hits a collider within 100 units.
-        if (Physics.Raycast(pos, out hit, 100))
+        if (Physics.Raycast(cursorRay, out hit, 100))
         {
             var DragTarget = hit.transform;
 
@@ -49,43 +49,41 @@ public class DragLogic : MonoBehaviour
 
             if (Input.GetMouseButton(0))
             {
-                var hitForward = new RaycastHit();
+                var wallHit = new RaycastHit();
                 var debugSpherePostition = debugSphere.transform.position;
                 xR_Limit = -1000;
                 xL_Limit = 1000;
                 zL_Limit = 1000;
-                if (Physics.Raycast(debugSpherePostition, debugSphere.transform.TransformDirection(Vector3.left), out hitForward, 100))
+                if (Physics.Raycast(debugSpherePostition, debugSphere.transform.TransformDirection(Vector3.left), out wallHit, 100))
                 {
-                    xR_Limit =  hitForward.point.x;
+                    xR_Limit =  wallHit.point.x;
                 }
 
                 Debug.DrawRay(debugSpherePostition, debugSphere.transform.TransformDirection(Vector3.left) * 10, Color.blue);
 
-                if (Physics.Raycast(debugSpherePostition, debugSphere.transform.TransformDirection(Vector3.right), out hitForward, 100))
+                if (Physics.Raycast(debugSpherePostition, debugSphere.transform.TransformDirection(Vector3.right), out wallHit, 100))
                 {
-                    xL_Limit = hitForward.point.x;
+                    xL_Limit = wallHit.point.x;
                 }
 
                 Debug.DrawRay(debugSpherePostition, debugSphere.transform.TransformDirection(Vector3.right) * 10, Color.black);
 
-                if (Physics.Raycast(debugSpherePostition, debugSphere.transform.TransformDirection(Vector3.forward), out hitForward, 100))
+                if (Physics.Raycast(debugSpherePostition, debugSphere.transform.TransformDirection(Vector3.forward), out wallHit, 100))
                 {
-                    zL_Limit = hitForward.point.z;
+                    zL_Limit = wallHit.point.z;
                 }
 
                 Debug.DrawRay(debugSpherePostition, debugSphere.transform.TransformDirection(Vector3.forward) * 10, Color.green);
 
                 //Elimina y
-                var startPosition2 =  hit.point.x  ;
-                var startPosition3 = hit.point.z;
-                var tmpDest2 = (new Vector3(startPosition2,0, startPosition3)) + (new Vector3(deltaPostion.x, 0, deltaPostion.z));
+                var destination = (new Vector3(hit.point.x,0, hit.point.z)) + (new Vector3(deltaPostion.x, 0, deltaPostion.z));
 
                 // The sphere is inset by half its x scale from the left and right hits, so its
                 // edge stops at the wall.
-                var supportClampX = Mathf.Clamp(tmpDest2.x,xR_Limit + debugSphere.transform.localScale.x/2,xL_Limit - debugSphere.transform.localScale.x/2 );
+                var supportClampX = Mathf.Clamp(destination.x,xR_Limit + debugSphere.transform.localScale.x/2,xL_Limit - debugSphere.transform.localScale.x/2 );
                 // The lower bound is the value itself, so only the forward limit less half the z
                 // scale applies.
-                var supportClampZ = Mathf.Clamp(tmpDest2.z, tmpDest2.z,zL_Limit - debugSphere.transform.localScale.z/2);
+                var supportClampZ = Mathf.Clamp(destination.z, destination.z,zL_Limit - debugSphere.transform.localScale.z/2);
 
 
                 // y is always forced to 0.
@@ -93,6 +91,6 @@ public class DragLogic : MonoBehaviour
               
             }
         }
-        Debug.DrawRay(camera.transform.position, pos.direction * 10);
+        Debug.DrawRay(camera.transform.position, cursorRay.direction * 10);
     }
 }
