@@ -23,9 +23,9 @@ public class CoveringButton : MonoBehaviour
     /// Ignores the toggle turning off and repeated clicks on the covering already chosen; isClicked
     /// is cleared only through Selected(false).
     /// </summary>
-    public void SetToCovering(bool v)
+    public void SetToCovering(bool isOn)
     {
-        if (!v || isClicked)
+        if (!isOn || isClicked)
         { 
             return;
         }
