@@ -10,9 +10,9 @@ public class QualitySwitch : MonoBehaviour {
 
         if (SystemInfo.operatingSystem.Contains("API-")) {
             // Exactly two characters after the marker are read, so "API-28" gives 28.
-            int indexOf = SystemInfo.operatingSystem.IndexOf("API-") + "API-".Length;
-            Debug.Log("Substring: " + SystemInfo.operatingSystem.Substring(indexOf, 2));
-            bool tryParse = int.TryParse(SystemInfo.operatingSystem.Substring(indexOf, 2), out APILevel);
+            int levelStart = SystemInfo.operatingSystem.IndexOf("API-") + "API-".Length;
+            Debug.Log("Substring: " + SystemInfo.operatingSystem.Substring(levelStart, 2));
+            int.TryParse(SystemInfo.operatingSystem.Substring(levelStart, 2), out APILevel);
         }
 
         // Memory is in MB. At 800 or less the quality drops one level, at 1600 or more it rises
