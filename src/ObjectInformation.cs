@@ -5,7 +5,7 @@ public class ObjectInformation : MonoBehaviour
 {
     public static ObjectInformation Instance;
     internal SelectableObject selected;
-    Rect leftRect;
+    Rect rightStrip;
     internal bool _active = false;
 
     private void Awake()
@@ -18,7 +18,7 @@ public class ObjectInformation : MonoBehaviour
     {
         // A strip covering the right sixth of the screen at its size in Start; it isn't updated on
         // resize.
-        leftRect = new Rect(Screen.width - (Screen.width / 6), 0, Screen.width / 6, Screen.height);
+        rightStrip = new Rect(Screen.width - (Screen.width / 6), 0, Screen.width / 6, Screen.height);
     }
 
     public void ShowINFO()
