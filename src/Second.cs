@@ -375,22 +375,22 @@ public class CameraSetup : MonoBehaviour
         }
 
 
-        byte[] decryptedData = new byte[0];
+        byte[] bundleBytes = new byte[0];
         using (FileStream fs = File.Open(Application.persistentDataPath + "/" + resourcesName, FileMode.Open, FileAccess.Read))
         {
-            decryptedData = new byte[fs.Length];
+            bundleBytes = new byte[fs.Length];
             int offset = 0, count;
 
             // The array is as long as the file, so one Read normally fills it; each further pass
             // yields a frame and reads on after the bytes already read.
-            while ((count = fs.Read(decryptedData, offset, decryptedData.Length - offset)) > 0)
+            while ((count = fs.Read(bundleBytes, offset, bundleBytes.Length - offset)) > 0)
             {
                 offset += count;
                 yield return null;
             }
         }
 
-        AssetBundleCreateRequest acr = AssetBundle.LoadFromMemoryAsync(decryptedData);
+        AssetBundleCreateRequest acr = AssetBundle.LoadFromMemoryAsync(bundleBytes);
         while (!acr.isDone)
         {
             yield return null;
