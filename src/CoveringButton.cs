@@ -60,8 +60,7 @@ public class CoveringButton : MonoBehaviour
 
         // ColorBlock is a struct, so a new block is built from the current colours with only
         // normalColor changed, then assigned back.
-        ColorBlock _cb;
-        _cb = new ColorBlock();
+        ColorBlock _cb = new ColorBlock();
         _cb.colorMultiplier = myButton.colors.colorMultiplier;
         _cb.disabledColor = myButton.colors.disabledColor;
         _cb.fadeDuration = myButton.colors.fadeDuration;

@@ -37,8 +37,6 @@ public class DragLogic : MonoBehaviour
         // Nothing moves unless the cursor ray hits a collider within 100 units.
         if (Physics.Raycast(cursorRay, out hit, 100))
         {
-            var DragTarget = hit.transform;
-
             if (Input.GetMouseButtonDown(0))
             {
                 startPosition = hit.point;

@@ -410,8 +410,6 @@ public class CameraSetup : MonoBehaviour
             bundleOcclusion = (Material) bundle.LoadAsset("_material_occlusion_" + model_version);
         }
 
-        Texture occulsion = bundleOcclusion.GetTexture("_DetailAlbedoMap");
-        float uvSec = bundleOcclusion.GetFloat("_UVSec");
 
         // This is the shared asset, not a copy, so its occlusion texture is overwritten for every
         // later load; parts copy it below.

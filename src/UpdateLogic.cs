@@ -591,8 +591,6 @@ public class UpdateLogic : MonoBehaviour
                 int max = jMapperModel["model"][0]["variant"].Count;
                 for (int j = 0; j < max; j++)
                 {
-                    float v = step * ((float)j / max);
-
                     string thumb = jMapperModel["model"][0]["variant"][j]["thumb"].ToString();
                     string paththumb = URL + client + "/" + _name + "/" + thumb;
                     paththumb = paththumb.Replace(" ", "%20");
