@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UEUI = UnityEngine.UI;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif
